@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Modulo_Tellenex.Pages {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Notificaciones : ContentPage {
+        public Notificaciones() {
+            // Must run first; the named XAML elements stay null until then.
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Modulo_Formacion.Resx;
+using Modulo_Formacion.Views;
+
+namespace Modulo_Formacion.Configuration
+{
+    class HomeStack
+    {
+     
+        /// <summary>
+        /// The number of columns in the home grid. Entries fill the grid in list order.
+        /// </summary>
+        public const int HOME_NUM_COLUMNAS = 3;
+
+        public static List<HomeButton> ElementosDeInicio
+        {
+            get
+            {
+                List<HomeButton> hbs = new List<HomeButton>();
+                // The third argument is a number given to each entry. Both "Cursos" entries use
+                // the same icon and text but different numbers, 1 and 4.
+                hbs.Add(new HomeButton("fa-book", AppResources.Cursos,1));
+                hbs.Add(new HomeButton("fa-graduation-cap", AppResources.MisCursos,2));
+                hbs.Add(new HomeButton("fa-user", AppResources.Perfil, 3));
+
+                hbs.Add(new HomeButton("fa-book", AppResources.Cursos, 4));
+
+                return hbs;
+
+            }
+
+        }
+    }
+}
