@@ -1,4 +1,3 @@
-using AppColegio.Models;
 using AppColegio.Resx;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using AppColegio.Configuration;
-using AppColegio.Views;
+using Modulo_GalvaTor.Views;
 using Xamarin.Forms.Internals;
 using AppColegio.Resx;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Modulo_Tellenex.Controllers;
-using Modulo_Tellenex.Cultures;
 using Modulo_Tellenex.Models;
 using Modulo_Tellenex.Views;
 

@@ -1,7 +1,6 @@
 using Modulo_Tellenex.Configuration;
 using Modulo_Tellenex.Models;
 using Modulo_Tellenex.Resx;
-using Modulo_Tellenex.Services;
 using Modulo_Tellenex.Views;
 using Modulo_Tellenex.Views.TemplatesTarjetas;
 using System;

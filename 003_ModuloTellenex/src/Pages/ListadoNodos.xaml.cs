@@ -76,17 +76,17 @@ namespace Modulo_Tellenex.Pages
                 if (categoria != "")
                 {
                     // All three queries ask for 15 items per page.
-                    Nodos = await Models.NodoModel.GetNodos(categoria: categoria, nodesPerPage: 15.ToString());
+                    Nodos = await Models.NodoModel.GetNodos(categoria, "", "", false, 15.ToString());
                 }
                 else if (buscar != "")
                 {
                     if (buscar == "agenda")
                     {
-                        Nodos = await Models.NodoModel.GetNodos(includeSortToday: true, nodesPerPage: 15.ToString());
+                        Nodos = await Models.NodoModel.GetNodos("", "", "", true, 15.ToString());
                     }
                     else
                     {
-                        Nodos = await Models.NodoModel.GetNodos(contentTitle: buscar, nodesPerPage: 15.ToString());
+                        Nodos = await Models.NodoModel.GetNodos("", buscar, "", false, 15.ToString());
                     }
                 }
                 // Each UI change is queued separately onto the main thread in order, so the clear

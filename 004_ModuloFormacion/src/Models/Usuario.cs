@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Modulo_Tellenex.Modulo;
 using Modulo_Formacion.Controllers;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;

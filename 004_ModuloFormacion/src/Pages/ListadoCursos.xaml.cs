@@ -11,12 +11,6 @@ using Modulo_Formacion.Views;
 
 namespace Modulo_Formacion.Pages
 {
-    public enum  SelectorCursos
-    { 
-        TODOS,
-        MIS_CURSOS,
-        ACTIVATIE
-    }
 	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListadoCursos : ContentPage
     {
@@ -75,7 +69,7 @@ namespace Modulo_Formacion.Pages
                     }
                     else if (tipoCursos == SelectorCursos.ACTIVATIE)
                     {
-                        nodos = await CursoModel.GetNodos_ACTIVATIE();
+                        nodos = await CursoModel.GetNodos_SYDATO();
                     }
 
                     if (nodos != null)

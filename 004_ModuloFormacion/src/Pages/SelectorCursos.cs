@@ -7,6 +7,6 @@ namespace Modulo_Formacion.Pages
     {
         TODOS,
         MIS_CURSOS,
-        SYDATO
+        ACTIVATIE
     }
 }

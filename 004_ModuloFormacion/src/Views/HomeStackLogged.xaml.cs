@@ -32,7 +32,7 @@ namespace Modulo_Formacion.Views
         {
             int _currentColumnIndex = 0;
             int _currentRowIndex = 0;
-            foreach (HomeButton button in HomeStack.ElementosDeInicio)
+            foreach (HomeButton button in Configuration.HomeStack.ElementosDeInicio)
             {
                 _grid_items.Children.Add(button, _currentColumnIndex, _currentRowIndex);
                 _currentColumnIndex++;

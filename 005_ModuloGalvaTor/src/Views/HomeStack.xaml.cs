@@ -87,12 +87,12 @@ namespace Modulo_GalvaTor.Views
             if (Device.RuntimePlatform == Device.iOS) {
                 _frame.HasShadow = false;
             }
-            _frame.BackgroundColor = Style.ColorTarjeta;
-            _title_box.BackgroundColor = Style.ColorPrimario;
-            _title_formacion.TextColor = Style.ColorTextoSobrePrimario;
-            _title_ellipsis.TextColor = Style.ColorTextoSobrePrimario;
-            _activityIndicator.Color = Style.ColorBlue;
-            _title_ellipsis.BackgroundColor = Style.ColorPrimario;
+            _frame.BackgroundColor = Configuration.Style.ColorTarjeta;
+            _title_box.BackgroundColor = Configuration.Style.ColorPrimario;
+            _title_formacion.TextColor = Configuration.Style.ColorTextoSobrePrimario;
+            _title_ellipsis.TextColor = Configuration.Style.ColorTextoSobrePrimario;
+            _activityIndicator.Color = Configuration.Style.ColorBlue;
+            _title_ellipsis.BackgroundColor = Configuration.Style.ColorPrimario;
         }
 
         private void CargarContenidoAutentificado()
@@ -115,8 +115,8 @@ namespace Modulo_GalvaTor.Views
                         HorizontalOptions = LayoutOptions.Fill,
                         Margin = new Thickness(15, 0, 15, 5),
                         VerticalOptions = LayoutOptions.Start,
-                        BackgroundColor = Style.ColorPrimario,
-                        TextColor = Style.ColorTextoSobrePrimario,
+                        BackgroundColor = Configuration.Style.ColorPrimario,
+                        TextColor = Configuration.Style.ColorTextoSobrePrimario,
                         Text = AppResources.Conectar,
                         CornerRadius = 20
                     };

@@ -65,11 +65,11 @@ namespace Modulo_Tellenex.Views.TemplatesTarjetas
             // The shadow is turned off on iOS and on for every other platform, overriding
             // HasShadow="True" in the XAML.
             _frame.HasShadow = Device.RuntimePlatform != "iOS";
-            _frame.BackgroundColor = Style.ColorTarjeta;
-            _dia.TextColor = Style.ColorPrimario;
-            _mes.TextColor = Style.ColorPrimario;
-            _anio.TextColor = Style.ColorPrimario;
-            _titulo.TextColor = Style.ColorTexto;
+            _frame.BackgroundColor = Configuration.Style.ColorTarjeta;
+            _dia.TextColor = Configuration.Style.ColorPrimario;
+            _mes.TextColor = Configuration.Style.ColorPrimario;
+            _anio.TextColor = Configuration.Style.ColorPrimario;
+            _titulo.TextColor = Configuration.Style.ColorTexto;
         }
 
         void SetFecha(string fecha)

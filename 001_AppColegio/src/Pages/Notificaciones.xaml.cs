@@ -1,7 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace Modulo_Tellenex.Pages {
+namespace AppColegio.Pages {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Notificaciones : ContentPage {
         public Notificaciones() {

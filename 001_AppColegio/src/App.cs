@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using AppColegio.Pages;
+using Xamarin.Forms;
+
+namespace AppColegio
+{
+    /// <summary>
+    /// Shows the side menu with Home. Started from a tapped notification, it then opens what the
+    /// push points at, as NotificacionFrame's buttons do.
+    /// </summary>
+    public class App : Application
+    {
+        public App()
+        {
+            MainPage = new Master();
+        }
+
+        public App(Dictionary<string, string> data) : this()
+        {
+            OpenPush(data);
+        }
+
+        async void OpenPush(Dictionary<string, string> data)
+        {
+            // Extras that are not strings arrive with a null value, which counts as missing.
+            string Get(string key) => data.ContainsKey(key) && data[key] != null ? data[key] : "";
+
+            if (Get("node") != "")
+            {
+                await Master.CurrentNavigation.PushAsync(await Modulo_Tellenex.TellenexController.GetNodePage(Get("node")));
+            }
+            else if (Get("idC") != "" || Get("idP") != "")
+            {
+                await Master.CurrentNavigation.PushAsync(new Modulo_Formacion.Pages.NodoPage(Get("idP"), Get("idC")));
+            }
+            else if (Get("idN") != "")
+            {
+                await Master.CurrentNavigation.PushAsync(new Modulo_Tellenex.Pages.NodoViewer(Get("idN")));
+            }
+        }
+    }
+}
