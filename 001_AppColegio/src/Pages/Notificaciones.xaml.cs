@@ -7,6 +7,9 @@ namespace AppColegio.Pages {
         public Notificaciones() {
             // Must run first; the named XAML elements stay null until then.
             this.InitializeComponent();
+            // Formación's list loads its notifications by itself, so it takes the spinner's place.
+            _stackNotificaciones.Children.Clear();
+            _stackNotificaciones.Children.Add(Modulo_Formacion.FormacionController.GetNofificacionesStack());
         }
     }
 }

@@ -191,7 +191,7 @@ namespace Modulo_Formacion.Controllers
         /// missing key means false.
         /// </summary>
         public static Boolean GetAutoLogin (Account acc) {
-            if (acc.Properties.ContainsKey("AutoLogin"))
+            if (acc != null && acc.Properties.ContainsKey("AutoLogin"))
             {
                 return acc.Properties["AutoLogin"] == true.ToString();
             }

@@ -175,7 +175,7 @@ namespace Modulo_GalvaTor.Controllers
 
         public static bool GetAutoLogin(Account acc)
         {
-            if (acc.Properties.ContainsKey("AutoLogin"))
+            if (acc != null && acc.Properties.ContainsKey("AutoLogin"))
             {
                 // Compares with bool.ToString(), so only the exact text "True" counts as enabled.
                 return acc.Properties["AutoLogin"] == true.ToString();

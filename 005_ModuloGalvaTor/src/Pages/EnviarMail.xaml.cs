@@ -64,10 +64,10 @@ namespace Modulo_GalvaTor.Pages
 			_button_enviar.Clicked += (sender, args) => 
 			{
 				var _emailModel = new Email ();
-				_emailModel.CorreoUsuario = "usuario@correo.example";
+				_emailModel.CorreoUsuario = _entry_correo.Text;
 				_emailModel.Mensaje = _editor_mensaje.Text;
-				_emailModel.UsuarioNombre = "Usuario Ejemplo";
-				_emailModel.UsuarioNumColegiado = "23";
+				_emailModel.UsuarioNombre = ModelUsuario.CurrentUser.Nombre;
+				_emailModel.UsuarioNumColegiado = ModelUsuario.CurrentUser.Num_colegiado;
 
 				// Swapping out the button removes it from the layout, so it can't be tapped again
 				// while this send is pending.
@@ -80,13 +80,11 @@ namespace Modulo_GalvaTor.Pages
 					Color = Configuration.Style.ColorBlue
 				});
 
-				// Runs off the UI thread, so the delay doesn't block the spinner; every view
+				// Runs off the UI thread, so the send doesn't block the spinner; every view
 				// change inside must go back through BeginInvokeOnMainThread.
 				Task.Run (async () => 
 				{
-					bool sended = true;
-
-					await Task.Delay (2000);
+					bool sended = await _emailModel.SendMail ();
 
 					Device.BeginInvokeOnMainThread(() => 
 					{

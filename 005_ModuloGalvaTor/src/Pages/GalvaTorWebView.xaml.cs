@@ -79,8 +79,9 @@ namespace Modulo_GalvaTor.Pages
 			}
 		}
 		/// <summary>
-		/// Null or unparsable addresses count as external. Only portal.example and its subdomains,
-		/// matched without regard to case, stay in the web view.
+		/// Null or unparsable addresses count as external. Only the GalvaTor domain, which serves the
+		/// redirect address, and portal.example with its subdomains, matched without regard to case,
+		/// stay in the web view.
 		/// </summary>
 		private bool IsExternalUrl(string url)
 		{
@@ -90,7 +91,8 @@ namespace Modulo_GalvaTor.Pages
 			}
 
 			string host = parsed.Host;
-			return !(string.Equals (host, "portal.example", StringComparison.OrdinalIgnoreCase) ||
+			return !(string.Equals (host, GalvaTorConfiguration.GALVATOR_DOMINIO_NOHTTP, StringComparison.OrdinalIgnoreCase) ||
+				string.Equals (host, "portal.example", StringComparison.OrdinalIgnoreCase) ||
 				host.EndsWith (".portal.example", StringComparison.OrdinalIgnoreCase));
 		}
 
