@@ -32,7 +32,7 @@ namespace Xamarin.Auth
         }
 
         /// <summary>The file the store reads and writes, as the environment names it now.</summary>
-        public static string FilePath
+        static string FilePath
         {
             get
             {
