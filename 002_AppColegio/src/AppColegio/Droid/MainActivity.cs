@@ -9,13 +9,10 @@ using Firebase.Iid;
 using Xamarin.Auth;
 using Xamarin.Forms;
 using Android.Content;
-using Android.Nfc;
-using Java.Nio;
-using Android.Hardware.Usb;
 using Android.Net;
-using static Android.Telephony.PhoneNumberUtils;
 using Xamarin.Forms.Platform.Android;
-using Android.Gms.Extensions;
+
+[assembly: Dependency(typeof(AppColegio.Droid.PlatformFunctions))]
 
 namespace AppColegio.Droid
 {
