@@ -21,6 +21,7 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Application application)
         {
             this.application = application;
+            Platform.DismissAll();
             Application.Current = application;
         }
 

@@ -90,6 +90,12 @@ namespace Xamarin.Forms.Platform.Android
             lock (gate) dialogs.Add(dialog);
         }
 
+        /// <summary>A new activity's window: the dialogs of the one before are gone, unanswered.</summary>
+        internal static void DismissAll()
+        {
+            lock (gate) dialogs.Clear();
+        }
+
         internal static void Close(Dialog dialog)
         {
             lock (gate)

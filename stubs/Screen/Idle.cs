@@ -13,7 +13,7 @@ namespace Screen
 {
     static class Idle
     {
-        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(150);
+        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         static readonly TimeSpan TimerGrace = TimeSpan.FromSeconds(3);
         static readonly TimeSpan Limit = TimeSpan.FromSeconds(60);
         static readonly object gate = new object();
@@ -41,13 +41,12 @@ namespace Screen
             var looper = Looper.MainLooper;
             var started = Stopwatch.StartNew();
             var quiet = Stopwatch.StartNew();
-            long completed = ThreadPool.CompletedWorkItemCount;
             while (started.Elapsed < Limit)
             {
                 Thread.Sleep(10);
-                long nowCompleted = ThreadPool.CompletedWorkItemCount;
-                bool busy = !looper.IsIdle || HttpInFlight > 0 || ThreadPool.PendingWorkItemCount > 0 || nowCompleted != completed;
-                completed = nowCompleted;
+                // Running pool threads are not counted: the app may block one for good (a
+                // login page's semaphore), and a test host keeps its own busy.
+                bool busy = !looper.IsIdle || HttpInFlight > 0 || ThreadPool.PendingWorkItemCount > 0;
                 if (busy || looper.SinceLastActivity < Quiet)
                 {
                     quiet.Restart();
