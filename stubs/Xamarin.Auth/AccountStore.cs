@@ -48,11 +48,6 @@ namespace Xamarin.Auth
         /// <summary>Adds the account, or replaces the one with the same username in that service.</summary>
         public void Save(Account account, string serviceId)
         {
-            if (account == null)
-                throw new ArgumentNullException(nameof(account));
-            if (serviceId == null)
-                throw new ArgumentNullException(nameof(serviceId));
-
             lock (fileLock)
             {
                 var services = Read();
@@ -75,9 +70,6 @@ namespace Xamarin.Auth
         /// <summary>The service's accounts in the order they were first saved.</summary>
         public IEnumerable<Account> FindAccountsForService(string serviceId)
         {
-            if (serviceId == null)
-                throw new ArgumentNullException(nameof(serviceId));
-
             lock (fileLock)
             {
                 return Read().TryGetValue(serviceId, out var accounts) ? accounts : new List<Account>();
@@ -87,11 +79,6 @@ namespace Xamarin.Auth
         /// <summary>Removes the account with the same username from that service, if there is one.</summary>
         public void Delete(Account account, string serviceId)
         {
-            if (account == null)
-                throw new ArgumentNullException(nameof(account));
-            if (serviceId == null)
-                throw new ArgumentNullException(nameof(serviceId));
-
             lock (fileLock)
             {
                 var services = Read();
