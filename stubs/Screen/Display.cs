@@ -84,6 +84,12 @@ namespace Screen
             else
             {
                 if (!string.IsNullOrEmpty(page.Title)) display.lines.Add("# " + page.Title);
+                // A tabbed page's tabs are drawn in a row under the title; a touch on one selects it.
+                if (page.Parent is TabbedPage tabs)
+                {
+                    display.lines.Add(string.Join("  ", tabs.Children.Select(t => "[tab " + t.Title + "]")));
+                    foreach (var tab in tabs.Children) display.Target(tab.Title, tab);
+                }
                 if (page is ContentPage content && content.Content != null) display.Add(content.Content, display.lines);
             }
             foreach (var dialog in Platform.Dialogs)

@@ -197,9 +197,14 @@ namespace Screen
             return slash >= 0 ? source.Substring(slash + 1) : source;
         }
 
-        /// <summary>The nearest tappable: the element or an ancestor that is a button, a switch or has a tap gesture; a label's switch beside it.</summary>
+        /// <summary>The nearest tappable: a tab, or the element or an ancestor that is a button, a switch or has a tap gesture; a label's switch beside it.</summary>
         static bool Touch(Element element)
         {
+            if (element is Page tab && tab.Parent is TabbedPage tabs)
+            {
+                tabs.CurrentPage = tab;
+                return true;
+            }
             for (var e = element; e != null && !(e is Page); e = e.Parent)
             {
                 if (e is VisualElement visual && !visual.IsEnabled) return false;

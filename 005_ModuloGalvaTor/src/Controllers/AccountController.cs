@@ -119,6 +119,8 @@ namespace Modulo_GalvaTor.Controllers
             try
             {
                 AccountStore.Create().Delete(account, Configuration.GalvaTorConfiguration.CREDENTIALS_STORE_PATH);
+                // A forgotten account stops being current, so a later save can't write it back.
+                if (account == current) current = null;
             }
             catch (Exception e)
             {

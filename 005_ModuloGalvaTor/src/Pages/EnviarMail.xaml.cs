@@ -66,8 +66,8 @@ namespace Modulo_GalvaTor.Pages
 				var _emailModel = new Email ();
 				_emailModel.CorreoUsuario = _entry_correo.Text;
 				_emailModel.Mensaje = _editor_mensaje.Text;
-				_emailModel.UsuarioNombre = ModelUsuario.CurrentUser.Nombre;
-				_emailModel.UsuarioNumColegiado = ModelUsuario.CurrentUser.Num_colegiado;
+				_emailModel.UsuarioNombre = ModelUsuario.CurrentUser?.Nombre;
+				_emailModel.UsuarioNumColegiado = ModelUsuario.CurrentUser?.Num_colegiado;
 
 				// Swapping out the button removes it from the layout, so it can't be tapped again
 				// while this send is pending.

@@ -76,9 +76,8 @@ namespace Modulo_GalvaTor.Pages
 
         private bool ValidEntries()
         {
-            // Only the empty string is rejected. A null Text, as on an entry never filled, passes
-            // this check.
-            return _entry_usuario.Text != "" && _entry_password.Text != "";
+            // A null Text, as on an entry never filled, counts as empty too.
+            return !string.IsNullOrEmpty(_entry_usuario.Text) && !string.IsNullOrEmpty(_entry_password.Text);
         }
     
     
