@@ -39,6 +39,10 @@ namespace AppColegio.Pages
 			//Init color
 			InitStyle();
 			//Save instance
+			// The side menu before this one stops following the user data, or its handler would
+			// move the shared head and body views between the two pages.
+			if (instance != null)
+				MessagingCenter.Unsubscribe<GalvaTorController>(instance, "UserDataReady");
 			instance = this;
 			//Init items
 			InitMenuItems();
