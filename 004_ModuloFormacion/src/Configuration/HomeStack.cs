@@ -17,13 +17,13 @@ namespace Modulo_Formacion.Configuration
             get
             {
                 List<HomeButton> hbs = new List<HomeButton>();
-                // The third argument is a number given to each entry. Both "Cursos" entries use
-                // the same icon and text but different numbers, 1 and 4.
+                // The third argument is the action a tap runs. The "Cursos" and "Activatie"
+                // entries share the same icon but open different listings, 1 and 4.
                 hbs.Add(new HomeButton("fa-book", AppResources.Cursos,1));
                 hbs.Add(new HomeButton("fa-graduation-cap", AppResources.MisCursos,2));
                 hbs.Add(new HomeButton("fa-user", AppResources.Perfil, 3));
 
-                hbs.Add(new HomeButton("fa-book", AppResources.Cursos, 4));
+                hbs.Add(new HomeButton("fa-book", AppResources.Activatie, 4));
 
                 return hbs;
 
