@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using AppColegio.Pages;
+using Modulo_Formacion;
 using Xamarin.Forms;
 
 namespace AppColegio
@@ -31,7 +32,21 @@ namespace AppColegio
             }
             else if (Get("idC") != "" || Get("idP") != "")
             {
-                await Master.CurrentNavigation.PushAsync(new Modulo_Formacion.Pages.NodoPage(Get("idP"), Get("idC")));
+                // The course needs Formación's session: on a cold start it opens once the auto
+                // sign-in has one.
+                void OpenCourse() => Master.CurrentNavigation.PushAsync(new Modulo_Formacion.Pages.NodoPage(Get("idP"), Get("idC")));
+                if (FormacionController.IsLoggedIn())
+                {
+                    OpenCourse();
+                }
+                else
+                {
+                    MessagingCenter.Subscribe<FormacionController, Dictionary<string, string>>(this, "FormacionLoggedIn", (sender, args) =>
+                    {
+                        MessagingCenter.Unsubscribe<FormacionController, Dictionary<string, string>>(this, "FormacionLoggedIn");
+                        Device.BeginInvokeOnMainThread(OpenCourse);
+                    });
+                }
             }
             else if (Get("idN") != "")
             {

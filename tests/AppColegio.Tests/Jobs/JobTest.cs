@@ -31,16 +31,19 @@ namespace AppColegio.Tests.Jobs
         {
             Directory.CreateDirectory(store);
             Environment.SetEnvironmentVariable("XAMARIN_AUTH_STORE_DIR", store);
-            foreach (var (field, value) in firstStatics)
-                field.SetValue(null, value);
             // A new device: no topic subscribed yet.
             var topics = typeof(Firebase.Messaging.FirebaseMessaging).GetField("topics", BindingFlags.NonPublic | BindingFlags.Instance);
             ((ISet<string>)topics.GetValue(Firebase.Messaging.FirebaseMessaging.Instance)).Clear();
         }
 
-        /// <summary>Launches the app; the publicity pop-up counts as already shown unless asked for.</summary>
+        /// <summary>
+        /// Launches the app in what stands for a new process (the app's statics as they first
+        /// were); the publicity pop-up counts as already shown unless asked for.
+        /// </summary>
         protected string Start(bool publicity = false, params string[] extras)
         {
+            foreach (var (field, value) in firstStatics)
+                field.SetValue(null, value);
             typeof(Pages.Home).GetField("publiHasBeenShowed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, !publicity);
             return Phone.Launch(extras);
         }
