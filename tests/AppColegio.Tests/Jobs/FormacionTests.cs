@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.OS;
-using Firebase.Messaging;
 using FormsPlugin.Iconize;
 using Modulo_Formacion.Views;
 using Xamarin.Auth;
@@ -170,8 +169,6 @@ namespace AppColegio.Tests.Jobs
         [Fact]
         public void Topics_AfterSignIn_GeneralUserSchoolAndEachCourse()
         {
-            // The device's topic set outlives a test; a new device has none.
-            foreach (var topic in FirebaseMessaging.Instance.Topics) FirebaseMessaging.Instance.UnsubscribeFromTopic(topic);
             Start();
             SignIn();
             var subscribed = Phone.Log.Where(l => l.StartsWith("[topic] subscribe ")).Select(l => l.Substring(18))

@@ -14,12 +14,6 @@ namespace AppColegio.Tests.Jobs
     {
         const string Card = "GalvaTor  fa-ellipsis-v\nfa-home\nInicio\nfa-eur\nEconómico";
 
-        string SignIn()
-        {
-            Run("tap Conectar#1", "type Usuario colegiado", "type Contraseña colegiado123", "tap Login");
-            return WaitFor("Económico");
-        }
-
         /// <summary>Taps and returns the screen that shows the text before the app moves on.</summary>
         string TapAndCatch(string command, string text)
         {
@@ -57,7 +51,7 @@ namespace AppColegio.Tests.Jobs
         public void AutoSignIn_AtStartWithTheLastAccount()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             Assert.Contains(Card, Start());
         }
 
@@ -65,7 +59,7 @@ namespace AppColegio.Tests.Jobs
         public void PortalPages_OpenTheRedirectAddressWithAFreshToken()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             var token = Stored("colegiado").Properties["Token"];
             var inicio = Run("tap Inicio");
             Assert.Contains("Portal del colegiado", inicio);
@@ -83,7 +77,7 @@ namespace AppColegio.Tests.Jobs
         public void MisDatos_FromTheSideMenuAndFromThePhoto()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             var datos = Run("menu", "tap Mis datos");
             Assert.Contains("# Mis datos", datos);
             Assert.Contains("Marta Ejemplo Ruiz\nNúmero de colegiado\n1234\nEmail\nmarta.ejemplo@correo.example", datos);
@@ -106,7 +100,7 @@ namespace AppColegio.Tests.Jobs
         public void Contacto_ShowsTheOffices_AndSendsMailThroughTheWebService()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             var contacto = Run("menu", "tap Contacto");
             Assert.Contains("Calle Mayor 1, 10001 Cáceres", contacto);
             Assert.Contains("927000001 - 927000002\n927000003 - 927000004", contacto);
@@ -128,7 +122,7 @@ namespace AppColegio.Tests.Jobs
         public void Settings_AutoSignInAndPush_AreKeptOnTheAccount()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             var ajustes = Run("menu", "tap Ajustes");
             Assert.Contains("galvaTor\nIniciar automáticamente  [switch on]\nNotificaciones push  [switch on]", ajustes);
             Run("tap Iniciar automáticamente", "tap Notificaciones push", "menu", "tap Inicio");
@@ -141,7 +135,7 @@ namespace AppColegio.Tests.Jobs
         public void Settings_ForgetAccount_AfterItsConfirmation()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             Run("menu", "tap Ajustes");
             Assert.Contains("[alert] Eliminar cuenta: ¿Estás seguro? \"colegiado\"", Run("tap Olvidar cuenta"));
             Run("answer Cancelar");
@@ -157,7 +151,7 @@ namespace AppColegio.Tests.Jobs
         public void SignOut_FromTheOptionsSheet()
         {
             Start();
-            SignIn();
+            SignInToGalvaTor();
             Assert.Contains("[sheet] GalvaTor\n  [Cerrar sesión] [Cancelar]", Run("tap fa-ellipsis-v"));
             var home = Run("answer Cerrar sesión");
             Assert.Contains("GalvaTor\n[Conectar]", home);

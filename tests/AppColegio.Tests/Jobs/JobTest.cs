@@ -50,6 +50,14 @@ namespace AppColegio.Tests.Jobs
 
         protected string WaitFor(string text) => Phone.WaitFor(text, TimeSpan.FromSeconds(20));
 
+        /// <summary>Signs in on GalvaTor's card as the member in the data; returns the screen once the card and Tellenex's private buttons show.</summary>
+        protected string SignInToGalvaTor()
+        {
+            Run("tap Conectar#1", "type Usuario colegiado", "type Contraseña colegiado123", "tap Login");
+            WaitFor("Descargas");
+            return WaitFor("Económico");
+        }
+
         /// <summary>Taps through the steps and returns the last screen.</summary>
         protected string Run(params string[] commands) => commands.Aggregate("", (screen, command) => Phone.Run(command));
 

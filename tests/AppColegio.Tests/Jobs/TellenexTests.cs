@@ -13,12 +13,6 @@ namespace AppColegio.Tests.Jobs
     {
         static readonly string[] privados = { "Bolsa de Trabajo", "Circulares", "Normativa", "Agenda", "Software", "Descargas" };
 
-        void SignInToGalvaTor()
-        {
-            Run("tap Conectar#1", "type Usuario colegiado", "type Contraseña colegiado123", "tap Login");
-            WaitFor("Descargas");
-        }
-
         /// <summary>Reads the page on screen (the detail's top page) on the main thread.</summary>
         static T OnPage<T>(Func<Page, T> read) =>
             Looper.MainLooper.Send(() => read(((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage));
