@@ -1,5 +1,6 @@
 // Stand-in for the school's web services (servers that can't be had here): reading the shipped data
 // files (Data/, next to the assembly) and the helpers the answers share.
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net;
 using System.Text;
@@ -49,6 +50,26 @@ namespace WebServices
         {
             var lista = (JsonArray)JsonNode.Parse(File.ReadAllText(Ruta(relativa)), null, lectura);
             return lista.Select(n => (JsonObject)n).ToList();
+        }
+
+        /// <summary>
+        /// The form's user and pass checked against the accounts (the user without regard to case);
+        /// the account found gets a new token, kept in tokens. Null when none matches.
+        /// </summary>
+        internal static async Task<string> IniciarSesion(HttpRequest r, List<JsonObject> cuentas, ConcurrentDictionary<string, JsonObject> tokens)
+        {
+            string user = await Campo(r, "user");
+            string pass = await Campo(r, "pass");
+            var cuenta = cuentas.FirstOrDefault(c =>
+                user != "" && string.Equals(Texto(c, "user"), user.Trim(), StringComparison.OrdinalIgnoreCase)
+                && Texto(c, "pass") == pass);
+            if (cuenta == null)
+            {
+                return null;
+            }
+            string token = Guid.NewGuid().ToString("N");
+            tokens[token] = cuenta;
+            return token;
         }
 
         /// <summary>A field as text; "" when it is missing or null.</summary>

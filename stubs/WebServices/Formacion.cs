@@ -65,18 +65,12 @@ namespace WebServices
         /// <summary>Form user and pass: 200 with {id, token}, 401 otherwise.</summary>
         static async Task<IResult> Login(HttpRequest r)
         {
-            string user = await Datos.Campo(r, "user");
-            string pass = await Datos.Campo(r, "pass");
-            var usuario = usuarios.FirstOrDefault(u =>
-                user != "" && string.Equals(Datos.Texto(u, "user"), user.Trim(), StringComparison.OrdinalIgnoreCase)
-                && Datos.Texto(u, "pass") == pass);
-            if (usuario == null)
+            string token = await Datos.IniciarSesion(r, usuarios, tokens);
+            if (token == null)
             {
                 return Results.StatusCode(401);
             }
-            string token = Guid.NewGuid().ToString("N");
-            tokens[token] = usuario;
-            return Datos.Json(new JsonObject { ["id"] = Datos.Texto(usuario, "id"), ["token"] = token });
+            return Datos.Json(new JsonObject { ["id"] = Datos.Texto(tokens[token], "id"), ["token"] = token });
         }
 
         /// <summary>Runs the answer for the user of the query's token; 401 for an unknown token.</summary>

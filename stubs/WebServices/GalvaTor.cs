@@ -43,17 +43,11 @@ namespace WebServices
         /// <summary>Form user and pass: 200 with a new token as the whole body, 401 otherwise.</summary>
         static async Task<IResult> Login(HttpRequest r)
         {
-            string user = await Datos.Campo(r, "user");
-            string pass = await Datos.Campo(r, "pass");
-            var colegiado = colegiados.FirstOrDefault(c =>
-                user != "" && string.Equals(Datos.Texto(c, "user"), user.Trim(), StringComparison.OrdinalIgnoreCase)
-                && Datos.Texto(c, "pass") == pass);
-            if (colegiado == null)
+            string token = await Datos.IniciarSesion(r, colegiados, tokens);
+            if (token == null)
             {
                 return Results.StatusCode(401);
             }
-            string token = Guid.NewGuid().ToString("N");
-            tokens[token] = colegiado;
             return Results.Text(token, "text/plain; charset=utf-8");
         }
 
