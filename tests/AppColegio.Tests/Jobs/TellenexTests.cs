@@ -8,7 +8,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Jobs
 {
-    // Tellenex (003): the home card, listings, folders, node viewer and push settings.
+    // Tellenex (003): the home card, listings, folders, node viewer, calendar and push settings.
     public class TellenexTests : JobTest
     {
         static readonly string[] privados = { "Bolsa de Trabajo", "Circulares", "Normativa", "Agenda", "Software", "Descargas" };
@@ -102,6 +102,28 @@ namespace AppColegio.Tests.Jobs
             Assert.True(listado.IndexOf("Excursión de otoño") < listado.IndexOf("Jornada de puertas abiertas"));
             Assert.True(listado.IndexOf("Entrega de boletines") < listado.IndexOf("Vuelta a las clases"));
             Assert.DoesNotContain("Nuevo horario de la biblioteca", listado);
+        }
+
+        [Fact]
+        public void Calendar_FromHomeButtonMode2_ListsTheTappedDaysItems()
+        {
+            Start();
+            OnPage(page => page.Navigation.PushAsync(new ContentPage { Content = new Modulo_Tellenex.Views.HomeButton { Buscar = "agenda", PagePlantilla = 2 } }));
+            WaitFor("Agenda");
+            Run("tap Agenda");
+            WaitFor("[>]");
+            // The calendar opens on this month; the data's agenda days are in December 2026.
+            int meses = (2026 - DateTime.Today.Year) * 12 + 12 - DateTime.Today.Month;
+            for (int i = 0; i < Math.Abs(meses); i++)
+                Run(meses > 0 ? "tap >" : "tap <");
+
+            var dia = Run("tap 18");
+            Assert.Contains("Festival de invierno: ensayo general", dia);
+            Assert.Contains("Concierto de villancicos del coro escolar", dia);
+
+            var vacio = Run("tap 14");
+            Assert.Contains("No hay Nada para mostrar aqui", vacio);
+            Assert.DoesNotContain("Festival de invierno", vacio);
         }
 
         [Fact]
