@@ -201,26 +201,48 @@ namespace Android.App
         OneShot = 0x40000000,
     }
 
-    /// <summary>An intent to be started later by the device, e.g. when a notification is tapped.</summary>
+    /// <summary>
+    /// An intent to be started later by the device, e.g. when a notification is tapped. As on
+    /// Android, asking again with the same request code, flags and target (extras aside) gives the
+    /// pending intent the device already holds, with its old extras unless UpdateCurrent puts the
+    /// new ones on it; a OneShot one is dropped once sent.
+    /// </summary>
     public sealed class PendingIntent
     {
+        static readonly List<PendingIntent> held = new List<PendingIntent>();
+
         readonly Context context;
+        readonly int requestCode;
         bool sent;
 
-        PendingIntent(Context context, Intent intent, PendingIntentFlags flags)
+        PendingIntent(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
             this.context = context;
+            this.requestCode = requestCode;
             Intent = intent;
-            Flags = flags;
+            Flags = flags & ~PendingIntentFlags.UpdateCurrent;
         }
 
-        internal Intent Intent { get; }
+        internal Intent Intent { get; private set; }
 
         public PendingIntentFlags Flags { get; }
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent(context, intent, flags);
+            var asked = new PendingIntent(context, requestCode, intent, flags);
+            lock (held)
+            {
+                var same = held.Find(p => p.requestCode == requestCode && p.Flags == asked.Flags && p.Intent.ComponentType == intent.ComponentType
+                    && p.Intent.Action == intent.Action && p.Intent.Data?.ToString() == intent.Data?.ToString());
+                if (same == null)
+                {
+                    held.Add(asked);
+                    return asked;
+                }
+                if ((flags & PendingIntentFlags.UpdateCurrent) != 0)
+                    same.Intent = intent;
+                return same;
+            }
         }
 
         /// <summary>Starts the intent; a OneShot intent can be sent only once.</summary>
@@ -229,6 +251,8 @@ namespace Android.App
             if (sent && (Flags & PendingIntentFlags.OneShot) != 0)
                 throw new CanceledException();
             sent = true;
+            if ((Flags & PendingIntentFlags.OneShot) != 0)
+                lock (held) held.Remove(this);
             context.StartActivity(Intent);
         }
 

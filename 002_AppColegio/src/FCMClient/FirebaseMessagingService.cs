@@ -46,8 +46,9 @@ namespace FCMClient
             {
                 intent.PutExtra(extra.Key, extra.Value);
             }
-            // Uses the same request code every time, and OneShot lets the intent fire only once.
-            var pendingintend = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
+            // Uses the same request code every time, so UpdateCurrent puts this message's extras on
+            // a pending intent not yet tapped; OneShot lets the intent fire only once.
+            var pendingintend = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
             var alarmSound = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
             var notificationBuilder = new NotificationCompat.Builder(this, MainActivity.CHANNEL_ID)
                                                             .SetSmallIcon(Resource.Drawable.icon_about)

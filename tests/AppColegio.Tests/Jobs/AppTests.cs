@@ -41,6 +41,10 @@ namespace AppColegio.Tests.Jobs
 
             Run("open");
             WaitFor("Festival de invierno");
+
+            // A second message before the first is tapped: the tap opens the second.
+            Run("push node=1002 Title=Aviso Body=Ensayo", "push idN=1003 Title=Horario Body=Biblioteca", "open");
+            WaitFor("Nuevo horario de la biblioteca");
         }
 
         [Fact]
