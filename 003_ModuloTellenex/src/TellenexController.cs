@@ -54,7 +54,8 @@ namespace Modulo_Tellenex {
             CultureManager.SetCulture(CultureManager.ParseCultureCode(cultureCode));
         }
         public static string GetCultureCode() {
-            return CultureManager.GetCultureCode(CultureManager.CultureInfoToCulture(AppResources.Culture));
+            // Before any SetCulture the resources have no culture yet: the manager's default counts.
+            return CultureManager.GetCultureCode(CultureManager.CultureInfoToCulture(AppResources.Culture ?? CultureManager.CurrentCulture));
         }
 
         /// <summary>

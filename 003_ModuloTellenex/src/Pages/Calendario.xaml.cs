@@ -17,8 +17,7 @@ namespace Modulo_Tellenex.Pages
     public partial class Calendario : ContentPage
     {
         /// <summary>
-        /// Keys are matched exactly, time included. A clicked day is cut to midnight, so only items
-        /// whose parsed date has no time part are found on click.
+        /// Keys are days at midnight: item dates and clicked days are both cut to the date.
         /// </summary>
         Dictionary<DateTime, List<NodoModel>> eventos;
         Calendar _calendar = new Calendar()
@@ -44,8 +43,8 @@ namespace Modulo_Tellenex.Pages
         }
 
         /// <summary>
-        /// Builds the page from a given list. LoadNodos is not called, so nothing here attaches the
-        /// calendar to its frame or removes the spinner.
+        /// Builds the page from a given list. LoadNodos is not called, so the calendar is put in its
+        /// frame, and the spinner removed, here.
         /// </summary>
         public Calendario(List<NodoModel> nodos)
         {
@@ -57,6 +56,9 @@ namespace Modulo_Tellenex.Pages
             InitContent();
 
             CargarEventos(nodos);
+            _upper_stack.Children.Remove(_activity_indicator);
+            _frame_calendar.Content = _calendar;
+            _stack.IsVisible = true;
         }
 
         private void InitStyle()
@@ -92,7 +94,7 @@ namespace Modulo_Tellenex.Pages
             _label_fecha_actual.Text = DateToString(DateTime.Today);
 
             // Fills the item list for the first shown day before any tap.
-            AddEventsToStack(DateTime.Now);
+            AddEventsToStack(DateTime.Today);
         }
 
         private void InitCalendarEvents()
@@ -161,10 +163,20 @@ namespace Modulo_Tellenex.Pages
             // below go back to the UI thread.
             Task.Run(async () =>
             {
-                // Empty filters, true, and a count of 15 are passed as they stand.
-                List<NodoModel> nodos = await NodoModel.GetNodos("", "", "", true, (15).ToString());
+                // Empty filters, true, and a count of 15 are passed as they stand. A failed call
+                // leaves the list empty, so the calendar still shows.
+                List<NodoModel> nodos = new List<NodoModel>();
+                try
+                {
+                    nodos = await NodoModel.GetNodos("", "", "", true, (15).ToString());
+                }
+                catch (Exception)
+                {
+                }
 
                 CargarEventos(nodos);
+                // The first shown day is filled again now that its items are loaded.
+                AddEventsToStack(DateTime.Today);
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     _upper_stack.Children.Remove(_activity_indicator);
@@ -186,8 +198,8 @@ namespace Modulo_Tellenex.Pages
                     try
                     {
                         // Parsed with the resource culture, so the text must follow that culture's
-                        // date format.
-                        DateTime date = DateTime.Parse(nodo.FechaAgenda, AppResources.Culture);
+                        // date format. The time of day is dropped so the key matches a clicked day.
+                        DateTime date = DateTime.Parse(nodo.FechaAgenda, AppResources.Culture).Date;
                         AgregarEvento(date, nodo);
 
                         // Runs once per item, so a day with several items gets several SpecialDate

@@ -27,7 +27,7 @@ namespace Modulo_Tellenex.Pages
         public string Buscar
         {
             get { return buscar; }
-            set { buscar = value; }
+            set { buscar = value; InitNodos(); }
         }
         public ListadoNodos()
         {
@@ -71,24 +71,32 @@ namespace Modulo_Tellenex.Pages
             Task.Run(async () => 
             {
                 List<NodoModel> Nodos = new List<NodoModel>();
-                // Category wins over search text when both are set; the literal search "agenda" is
-                // not a title search but today's sorted items.
-                if (categoria != "")
+                // A failed call leaves the list empty, so the placeholder replaces the spinner.
+                try
                 {
-                    // All three queries ask for 15 items per page.
-                    Nodos = await Models.NodoModel.GetNodos(categoria, "", "", false, 15.ToString());
+                    // Category wins over search text when both are set; the literal search "agenda" is
+                    // not a title search but today's sorted items.
+                    if (categoria != "")
+                    {
+                        // All three queries ask for 15 items per page.
+                        Nodos = await Models.NodoModel.GetNodos(categoria, "", "", false, 15.ToString());
+                    }
+                    else if (buscar != "")
+                    {
+                        if (buscar == "agenda")
+                        {
+                            Nodos = await Models.NodoModel.GetNodos("", "", "", true, 15.ToString());
+                        }
+                        else
+                        {
+                            Nodos = await Models.NodoModel.GetNodos("", buscar, "", false, 15.ToString());
+                        }
+                    }
                 }
-                else if (buscar != "")
+                catch (Exception)
                 {
-                    if (buscar == "agenda")
-                    {
-                        Nodos = await Models.NodoModel.GetNodos("", "", "", true, 15.ToString());
-                    }
-                    else
-                    {
-                        Nodos = await Models.NodoModel.GetNodos("", buscar, "", false, 15.ToString());
-                    }
                 }
+
                 // Each UI change is queued separately onto the main thread in order, so the clear
                 // always runs before any added row and the empty check runs last.
                 Device.BeginInvokeOnMainThread(() =>
@@ -106,8 +114,8 @@ namespace Modulo_Tellenex.Pages
                 }
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    // A zero count here means the query returned no items, so a placeholder
-                    // replaces the blank page.
+                    // A zero count here means the query returned no items or failed, so a
+                    // placeholder replaces the blank page.
                     if(_stack.Children.Count < 1)
                     {
                         _stack.Children.Add(new Views.LabelNadaParaMostrar());

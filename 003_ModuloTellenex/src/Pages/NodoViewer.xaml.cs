@@ -50,8 +50,8 @@ namespace Modulo_Tellenex.Pages
 
         /// <summary>
         /// Builds the page from the node's HTML. Before display it removes script elements, style
-        /// attributes, attributes whose name starts with "on", and attribute values that begin with
-        /// javascript: or vbscript:.
+        /// and srcdoc attributes, attributes whose name starts with "on", attribute values that
+        /// begin with javascript: or vbscript:, and data: addresses outside images.
         /// </summary>
         void Init(NodoModel post)
         {
@@ -81,8 +81,9 @@ namespace Modulo_Tellenex.Pages
                     // two letters, not only event handlers.
                     if (string.Equals(attrib.Name, "style", StringComparison.OrdinalIgnoreCase)
                         || string.Equals(attrib.Name, "script", StringComparison.OrdinalIgnoreCase)
+                        || string.Equals(attrib.Name, "srcdoc", StringComparison.OrdinalIgnoreCase)
                         || attrib.Name.StartsWith("on", StringComparison.OrdinalIgnoreCase)
-                        || IsScriptUrl(attrib.Value))
+                        || IsScriptUrl(attrib.Value, node.Name))
                     {
                         attrib.Remove();
                     }
@@ -114,9 +115,10 @@ namespace Modulo_Tellenex.Pages
 
         /// <summary>
         /// Entities are decoded and whitespace and control characters dropped before the prefix
-        /// test, so "java script:" with a tab or newline inside still counts.
+        /// test, so "java script:" with a tab or newline inside still counts. A data: address can
+        /// hold a whole document, so it counts too, except as an image's source.
         /// </summary>
-        private static bool IsScriptUrl(string value)
+        private static bool IsScriptUrl(string value, string nodeName)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -125,7 +127,8 @@ namespace Modulo_Tellenex.Pages
 
             string v = new string(HtmlEntity.DeEntitize(value).Where(c => !char.IsWhiteSpace(c) && !char.IsControl(c)).ToArray());
             return v.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase)
-                || v.StartsWith("vbscript:", StringComparison.OrdinalIgnoreCase);
+                || v.StartsWith("vbscript:", StringComparison.OrdinalIgnoreCase)
+                || (v.StartsWith("data:", StringComparison.OrdinalIgnoreCase) && !string.Equals(nodeName, "img", StringComparison.OrdinalIgnoreCase));
         }
     }
 }

@@ -30,14 +30,14 @@ namespace Modulo_Tellenex.Views
             _label_push_bolsa.Text = Resx.AppResources.BolsaTrabajo;
 
             _switch_push.IsToggled = AccountController.GetPushNotifications(AccountController.Current);
-            // The three kind switches are filled only when push is on; otherwise they keep their
-            // default off state until the user enables push in this view.
+            // The three kind switches are filled whether push is on or not, so they show the saved
+            // choices when the user enables push in this view; only their visibility follows push.
+            _switch_push_noticias.IsToggled = AccountController.GetPushNotifications_Noticias(AccountController.Current);
+            _switch_push_circulares.IsToggled = AccountController.GetPushNotifications_Circulares(AccountController.Current);
+            _switch_push_bolsa.IsToggled = AccountController.GetPushNotifications_Bolsatrabajo(AccountController.Current);
             if (_switch_push.IsToggled)
             {
                 _stack_pushoptions.IsVisible = true;
-                _switch_push_noticias.IsToggled = AccountController.GetPushNotifications_Noticias(AccountController.Current);
-                _switch_push_circulares.IsToggled = AccountController.GetPushNotifications_Circulares(AccountController.Current);
-                _switch_push_bolsa.IsToggled = AccountController.GetPushNotifications_Bolsatrabajo(AccountController.Current);
             }
             else
             {

@@ -7,6 +7,8 @@ using System.Net.Http;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Screen;
+using Xamarin.Auth;
+using Xunit;
 
 namespace AppColegio.Tests.Jobs
 {
@@ -60,6 +62,37 @@ namespace AppColegio.Tests.Jobs
 
         /// <summary>Taps through the steps and returns the last screen.</summary>
         protected string Run(params string[] commands) => commands.Aggregate("", (screen, command) => Phone.Run(command));
+
+        /// <summary>Runs the steps with the network down (every request refused), then brings it back.</summary>
+        protected T Offline<T>(Func<T> steps)
+        {
+            var proxy = HttpClient.DefaultProxy;
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
+            try
+            {
+                return steps();
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = proxy;
+            }
+        }
+
+        /// <summary>
+        /// A start whose auto sign-in fails, with the network down and then with the account
+        /// stored without its password, shows the module's Conectar and leaves no old token stored.
+        /// </summary>
+        protected void AssertFailedAutoSignInShowsConectar(string module, string service, string user)
+        {
+            Account Stored() => AccountStore.Create().FindAccountsForService(service).Single(a => a.Username == user);
+            Assert.Contains(module + "\n[Conectar]", Offline(() => Start()));
+            Assert.Equal("", Stored().Properties["Token"]);
+
+            var sinClave = Stored();
+            sinClave.Properties.Remove("Password");
+            AccountStore.Create().Save(sinClave, service);
+            Assert.Contains(module + "\n[Conectar]", Start());
+        }
 
         static Uri StartWebServices()
         {

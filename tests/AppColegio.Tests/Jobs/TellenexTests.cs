@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.OS;
+using Modulo_Tellenex.Models;
+using Modulo_Tellenex.Pages;
 using Xamarin.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -34,7 +37,8 @@ namespace AppColegio.Tests.Jobs
         public void CategoryListing_ShowsDateTitleCards_AndNadaParaMostrarWhenEmpty()
         {
             Start();
-            Run("tap Enlaces");
+            Assert.Contains("No hay Nada para mostrar aqui", Offline(() => Run("tap Enlaces")));
+            Run("back", "tap Enlaces");
             var listado = WaitFor("Calendario escolar oficial");
             Assert.Contains("# Enlaces\n03\nseptiembre\n2026\nPlataforma de tareas en línea\n01\nseptiembre\n2026\nCalendario escolar oficial", listado);
 
@@ -81,6 +85,8 @@ namespace AppColegio.Tests.Jobs
             Assert.DoesNotContain("style=", html);
             Assert.DoesNotContain("onclick", html);
             Assert.DoesNotContain("javascript:", html);
+            Assert.DoesNotContain("srcdoc", html);
+            Assert.DoesNotContain("data:text/html", html);
 
             Run("tap Página de la biblioteca");
             Assert.Contains("[browser] https://www.colegio.example/biblioteca", Phone.Log);
@@ -110,7 +116,9 @@ namespace AppColegio.Tests.Jobs
             Start();
             OnPage(page => page.Navigation.PushAsync(new ContentPage { Content = new Modulo_Tellenex.Views.HomeButton { Buscar = "agenda", PagePlantilla = 2 } }));
             WaitFor("Agenda");
-            Run("tap Agenda");
+            // With the network down the calendar still opens, with no items.
+            Assert.Contains("No hay Nada para mostrar aqui", Offline(() => Run("tap Agenda")));
+            Run("back", "tap Agenda");
             WaitFor("[>]");
             // The calendar opens on this month; the data's agenda days are in December 2026.
             int meses = (2026 - DateTime.Today.Year) * 12 + 12 - DateTime.Today.Month;
@@ -124,6 +132,15 @@ namespace AppColegio.Tests.Jobs
             var vacio = Run("tap 14");
             Assert.Contains("No hay Nada para mostrar aqui", vacio);
             Assert.DoesNotContain("Festival de invierno", vacio);
+        }
+
+        [Fact]
+        public void Calendar_FromAList_OpensOnTodaysItems()
+        {
+            Start();
+            var claustro = new NodoModel { Titulo = "Reunión de claustro", FechaAgenda = DateTime.Today.ToString("dd/MM/yyyy") + " 17:30" };
+            OnPage(page => page.Navigation.PushAsync(new Calendario(new List<NodoModel> { claustro })));
+            Assert.Contains("Reunión de claustro", WaitFor("[>]"));
         }
 
         [Fact]
@@ -142,6 +159,10 @@ namespace AppColegio.Tests.Jobs
             Run("tap Recibir Push", "tap Novedades");
             Assert.Equal("True", Guardado("Push_Noticias"));
             Assert.Equal("[topic] subscribe noticias", Phone.Log.Last());
+
+            // Opened with push off, the kinds show their saved choices once push is turned on.
+            Run("tap Recibir Push", "menu", "tap Inicio", "menu", "tap Ajustes");
+            Assert.Contains("Novedades  [switch on]\nCirculares  [switch on]\nBolsa de Trabajo  [switch on]", Run("tap Recibir Push"));
         }
 
         static string Guardado(string clave) =>
