@@ -142,8 +142,8 @@ namespace Modulo_Formacion
 
 		internal static void UpdateCulture()
 		{
-			// With no current account the existing culture is left as is.
-			if (AccountController.Current != null)
+			// With no account signed in the existing culture is left as is; Current is never null.
+			if (IsLoggedIn())
 			{
                 var culture = AccountController.GetCulture(AccountController.Current);
                 CultureManager.SetCulture(CultureManager.ParseCultureCode(culture));

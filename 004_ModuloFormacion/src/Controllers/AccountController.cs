@@ -20,15 +20,14 @@ namespace Modulo_Formacion.Controllers
         public static Account Current { get { return AccountController.current ?? new Account(); } }
 
         /// <summary>
-        /// Uses Properties.Add, which throws if "Password" already exists on a stored account. It
-        /// also does not set current.
+        /// Adds or updates "Password" on the stored account. It does not set current.
         /// </summary>
         public static Account SaveCredentials(string user, string pass)
         {
             if (!string.IsNullOrWhiteSpace(user) && !string.IsNullOrWhiteSpace(pass))
             {
                 var acc = AccountController.GetAccount(user) ?? new Account() { Username = user };
-                acc.Properties.Add("Password", pass);
+                AddOrUpdateAccountProperty(acc, "Password", pass);
                 AccountStore.Create().Save(acc, Configuration.FormacionConfiguration.CREDENTIALS_STORE_PATH);
 
                 return acc;
@@ -137,10 +136,11 @@ namespace Modulo_Formacion.Controllers
 
         /// <summary>
         /// Removes the token and settings but keeps only the password. The change is made in memory
-        /// and is not saved to the store.
+        /// and is not saved to the store. With no current account there is nothing to log out.
         /// </summary>
         public static void LogOut()
         {
+            if (AccountController.current == null) return;
             var pass = AccountController.Current.Properties["Password"];
             AccountController.Current.Properties.Clear();
             AccountController.Current.Properties.Add("Password", pass);
@@ -150,8 +150,7 @@ namespace Modulo_Formacion.Controllers
         //busca la cuenta con el usuario recibido y le añade el toker o actualiza el existente
         public static bool UpdateToken(String username, String token)
         {
-            // Updates the in-memory account only. Nothing is saved to the store, and current is
-            // not changed.
+            // Saves the account with the new token, and it replaces current when it is the same user.
             var account = GetAccount(username);
             
             if (account == null) return false;
@@ -163,6 +162,8 @@ namespace Modulo_Formacion.Controllers
             else {
                 account.Properties.Add("Token", token);
             }
+            SaveAccount(account);
+            if (AccountController.current?.Username == username) AccountController.current = account;
 
             return true;
         }

@@ -85,9 +85,13 @@ namespace Modulo_Formacion.Models
 				}
 			}
 			// If a date is missing or cannot be parsed, the exception is swallowed and that date
-			// stays DateTime.MinValue. If FechaLimite fails, FechaFin is never parsed either.
+			// stays DateTime.MinValue; each date is parsed on its own.
 			try{
 				item.FechaLimite = DateTime.Parse(jnode["FechaLimite"]?.ToString(), CultureManager.CultureToCultureInfo(Culture.castellano));
+			}catch(Exception)
+			{
+			}
+			try{
 				item.FechaFin = DateTime.Parse(jnode["FechaFin"]?.ToString(), CultureManager.CultureToCultureInfo(Culture.castellano));
 			}catch(Exception)
 			{

@@ -178,8 +178,8 @@ namespace Modulo_Formacion.Models
                         SaveCredentials(user, pass, resultString);
 
                         // Runs after SaveCredentials so that GetUserData reads the token that was
-                        // just stored.
-                        await GetUserData();
+                        // just stored; a 401 for that token does not log in again.
+                        await GetUserData(false);
                     
 
                         
@@ -212,9 +212,9 @@ namespace Modulo_Formacion.Models
 
         /// <summary>
         /// Returns null when there is no stored token, on failure, or on any exception. On 401 it
-        /// logs in again and retries once with the new token.
+        /// logs in again and retries once with the new token, unless relogin is false.
         /// </summary>
-        public static async System.Threading.Tasks.Task<Usuario> GetUserData()
+        public static async System.Threading.Tasks.Task<Usuario> GetUserData(bool relogin = true)
         {
             var token = AccountController.Token;
             if (token == "")
@@ -239,10 +239,10 @@ namespace Modulo_Formacion.Models
 
                         return usuario;
                     }else {
-                        if(response.StatusCode == System.Net.HttpStatusCode.Unauthorized){
+                        if(relogin && response.StatusCode == System.Net.HttpStatusCode.Unauthorized){
 
-                            // Login calls GetUserData again on success, so a 401 returned during
-                            // that nested call leads to another login.
+                            // Login calls GetUserData with relogin off, so a 401 returned during
+                            // that nested call ends there instead of leading to another login.
                             var login = await Usuario.Login(AccountController.Current.Username, AccountController.Current.Properties["Password"]);
                             if (login.StatusCode != System.Net.HttpStatusCode.OK)
                             {

@@ -91,8 +91,8 @@ namespace Modulo_Formacion.Pages
                                 }
                               
                             }
-                            // An empty result shows the "nothing to show" label. A null result
-                            // adds nothing, not even the label.
+                            // An empty result shows the "nothing to show" label. A null result, from
+                            // a failed load, shows the error label below instead.
                             if(_stackNodos.Children.Count < 1)
                             {
                                 _stackNodos.Children.Add(new LabelNadaParaMostrar());  
@@ -101,6 +101,10 @@ namespace Modulo_Formacion.Pages
  
                         });
 
+                    }
+                    else
+                    {
+                        Device.BeginInvokeOnMainThread(() => _stackNodos.Children.Add(new Label { TextColor = Color.Red, Text = AppResources.Error, HorizontalOptions = LayoutOptions.Center }));
                     }
                 }
                 catch (TaskCanceledException)
@@ -117,6 +121,7 @@ namespace Modulo_Formacion.Pages
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        _stackNodos.Children.Add(new Label { TextColor = Color.Red, Text = AppResources.Error, HorizontalOptions = LayoutOptions.Center });
                     });
                 }
             });

@@ -182,8 +182,10 @@ namespace Modulo_Formacion.Pages
 
                         // The waiting caller is released as soon as success is shown, before the
                         // page closes, so it may resume while this page is still on screen for the
-                        // one-second delay.
+                        // one-second delay. Released once: closing the page meanwhile releases
+                        // nothing more.
                         signal?.Release();
+                        signal = null;
                         Task.Run(async () =>
                         {
                             // The one-second pause leaves the success message visible before the
@@ -191,11 +193,12 @@ namespace Modulo_Formacion.Pages
                             await Task.Delay(1000);
                             Device.BeginInvokeOnMainThread(() =>
                             {
-                                // Exceptions thrown synchronously by the pop are swallowed; a
-                                // failure inside the returned task is not observed here.
+                                // Popped only while still the top modal page, as the user may have
+                                // closed it during the wait.
                                 try
                                 {
-                                    Navigation.PopModalAsync(true);
+                                    if (Navigation.ModalStack.Count > 0 && Navigation.ModalStack[Navigation.ModalStack.Count - 1] == this)
+                                        Navigation.PopModalAsync(true);
                                 }
                                 catch (Exception) { }
                             });

@@ -53,7 +53,7 @@ namespace Modulo_Formacion.Pages
 
 		/// <summary>
 		/// Loads the course off the UI thread. Every change to the page is posted back to the main
-		/// thread. If no course is returned, the activity indicator is left in place.
+		/// thread. If no course is returned, the activity indicator gives way to the error label.
 		/// </summary>
 		private void InitCurso(string pubId, string cursoId)
 		{
@@ -74,8 +74,7 @@ namespace Modulo_Formacion.Pages
 					Device.BeginInvokeOnMainThread(() =>  {  return; });
 				}
             
-				// If the course is null, for any reason, the spinner stays on screen and no
-				// message is shown.
+				// If the course is null, for any reason, the spinner is replaced by the error label.
 				if (curso != null)
 				{
 					Device.BeginInvokeOnMainThread(() =>  { 
@@ -84,6 +83,13 @@ namespace Modulo_Formacion.Pages
 						// course view remains.
 						_stack0.Children.Clear();
 						_stack0.Children.Add(iv); 	
+					});
+				}
+				else
+				{
+					Device.BeginInvokeOnMainThread(() =>  {
+						_stack0.Children.Clear();
+						_stack0.Children.Add(new Label { TextColor = Color.Red, Text = AppResources.Error, HorizontalOptions = LayoutOptions.Center });
 					});
 				}
 			});

@@ -78,7 +78,8 @@ namespace Modulo_Formacion.Views
                     AccountController.GetAutoLogin(AccountController.GetLastConnectedAccount()) == true)
                 {
                     var lastAccount = AccountController.GetLastConnectedAccount();
-                    if (lastAccount != null)
+                    // An account stored without a password can't sign in, so it gets the login button.
+                    if (lastAccount != null && lastAccount.Properties.ContainsKey("Password"))
                     {
                         string email = lastAccount.Username;
                         string password = lastAccount.Properties["Password"];

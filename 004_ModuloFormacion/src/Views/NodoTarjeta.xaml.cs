@@ -37,7 +37,6 @@ namespace Modulo_Formacion.Views
 
             _stack_description.GestureRecognizers.Add(tapGestureRecognizer);       
             _tarjeta_imagen.GestureRecognizers.Add(tapGestureRecognizer);
-            _tarjeta_imagen.GestureRecognizers.Add(tapGestureRecognizer);
             switch (nodo.Estado)
             {
                 case 1:

@@ -62,10 +62,9 @@ namespace Modulo_Formacion.Views
                             HorizontalOptions = LayoutOptions.End,
                             Orientation = StackOrientation.Horizontal
                         };
-                        // A null id is not equal to "", so null counts as present here. This
-                        // branch wins whenever either id is not exactly "", and the info button
-                        // then never appears.
-                        if (notificacion.IdCurso != "" || notificacion.IdPublicacion != "")
+                        // A null id counts as absent, like "". This branch wins whenever either id
+                        // is present, and the info button then does not appear.
+                        if (!string.IsNullOrEmpty(notificacion.IdCurso) || !string.IsNullOrEmpty(notificacion.IdPublicacion))
                         {
                             // Nulls become "" before NodoPage receives them. The locals are
                             // captured by the click handler.
@@ -80,7 +79,7 @@ namespace Modulo_Formacion.Views
 
                             btns.Children.Add(button);
                         }
-                        else if (notificacion.IdNodo != "")
+                        else if (!string.IsNullOrEmpty(notificacion.IdNodo))
                         {
                             string uri = notificacion.IdNodo == null ? "" : notificacion.IdNodo;
                             var button = new Button() { BackgroundColor = Configuration.Style.ColorPrimario, TextColor = Configuration.Style.ColorTextoSobrePrimario, Text = " " + Resx.AppResources.MasInfo + " " };

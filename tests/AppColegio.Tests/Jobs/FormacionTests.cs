@@ -70,6 +70,14 @@ namespace AppColegio.Tests.Jobs
         }
 
         [Fact]
+        public void AutoSignIn_Failing_ShowsConectarAndClearsTheStoredToken()
+        {
+            Start();
+            SignIn();
+            AssertFailedAutoSignInShowsConectar("Formación", "com.calvetix.tellenexformacion", "alumna");
+        }
+
+        [Fact]
         public void Listings_CursosAndMisCursosShowTheEnrolment_ActivatieOpensTheBrowser()
         {
             Start();
@@ -78,6 +86,9 @@ namespace AppColegio.Tests.Jobs
             Assert.Contains("Primeros auxilios en el entorno escolar  [icon fa-circle]", cursos);
             Assert.Contains("Competencia digital docente: nivel B1  [icon fa-circle]", cursos);
             Assert.Contains("[image icon.png]  Inglés para docentes (B2)\n", cursos + "\n");
+            // A tap on a card's image opens its course once.
+            Run("tap icon.png");
+            Assert.Contains("# Cursos", Run("back"));
 
             var mis = Run("back", "tap Mis cursos");
             Assert.Contains("# Mis cursos", mis);
@@ -87,6 +98,8 @@ namespace AppColegio.Tests.Jobs
             Assert.Contains("# Activatie\n[image icon.png]  Oratoria para docentes", Run("back", "tap Activatie"));
             Run("tap Gamificación en el aula");
             Assert.Contains("[browser] https://www.cursos.example/web/curso.php?id=A-501", Phone.Log);
+
+            Assert.Contains("# Cursos\nError", Offline(() => Run("back", "tap Cursos")));
         }
 
         [Fact]
@@ -105,6 +118,7 @@ namespace AppColegio.Tests.Jobs
             Assert.Contains("15  Inscripción general\n[  Inscripción  ]", taller);
             Assert.EndsWith("Inscripción general\nConfirmado", Run("tap Inscripción"));
             Assert.Contains("Educación emocional en el aula", Run("back", "back", "tap Mis cursos"));
+            Assert.Contains("# Información\nError", Offline(() => Run("tap Educación emocional en el aula")));
         }
 
         [Fact]
