@@ -124,8 +124,8 @@ namespace Modulo_GalvaTor
 		}
 
 		internal static void UpdateCulture(){
-			// With no current account the culture already in effect is kept.
-			if (AccountController.Current != null) {
+			// With no account signed in the culture already in effect is kept; Current is never null.
+			if (IsLoggedIn ()) {
 				CultureManager.SetCulture (CultureManager.ParseCultureCode(AccountController.GetCulture (AccountController.Current)));
 			}
 		}

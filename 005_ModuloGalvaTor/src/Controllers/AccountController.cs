@@ -6,7 +6,7 @@ namespace Modulo_GalvaTor.Controllers
 {
     /// <summary>
     /// Static access to the Xamarin.Auth store under CREDENTIALS_STORE_PATH; only the token-taking
-    /// SaveCredentials sets the in-memory current account.
+    /// SaveCredentials sets the in-memory current account, and UpdateToken refreshes it.
     /// </summary>
     class AccountController
     {
@@ -37,9 +37,8 @@ namespace Modulo_GalvaTor.Controllers
                 {
                     account = new Account { Username = user };
                 }
-                // Add throws if a Password property already exists on a stored account; the other
-                // overload updates it instead.
-                account.Properties.Add("Password", pass);
+                // Updates the password of a stored account, or adds it to a new one.
+                AddOrUpdateAccountProperty(account, "Password", pass);
                 AccountStore.Create().Save(account, Configuration.GalvaTorConfiguration.CREDENTIALS_STORE_PATH);
                 return account;
             }
@@ -129,18 +128,20 @@ namespace Modulo_GalvaTor.Controllers
 
         /// <summary>
         /// Keeps only the password on the current account and drops the token, so Token reads empty
-        /// afterwards. The store itself is not changed, and with no account signed in this throws.
+        /// afterwards. The store itself is not changed, and with no account signed in there is
+        /// nothing to log out.
         /// </summary>
         public static void LogOut()
         {
+            if (current == null) return;
             var passTmp = Current.Properties["Password"];
             Current.Properties.Clear();
             Current.Properties.Add("Password", passTmp);
         }
 
         /// <summary>
-        /// Changes only the copy just read; it is not written back to the store, and current is
-        /// left as it was.
+        /// Writes the new token back to the store; the account replaces current when it is the same
+        /// user.
         /// </summary>
         public static bool UpdateToken(string username, string token)
         {
@@ -154,6 +155,8 @@ namespace Modulo_GalvaTor.Controllers
             {
                 account.Properties.Add("Token", token);
             }
+            SaveAccount(account);
+            if (current?.Username == username) current = account;
             return true;
         }
 

@@ -41,13 +41,12 @@ namespace Modulo_GalvaTor.Models
                         GalvaTorController galvator = new GalvaTorController();
                         galvator.GalvaTorLoggedIn(user, pass);
                         // Awaited, so Login returns only after the record is loaded; if GetUsuario
-                        // returns null, the channel name line throws and Login returns 503 even
-                        // though the server answered OK.
+                        // returns null, no member channel is subscribed and the login still counts.
                         await Task.Run(async () =>
                         {
                             ModelUsuario ModelUsuario = await ModelUsuario.GetUsuario();
                             new GalvaTorController().GalvaTorUserDataReady();
-                            new GalvaTorController().FirebaseSubscribeChanel("colegiado_" + ModelUsuario.Num_colegiado);
+                            if (ModelUsuario != null) new GalvaTorController().FirebaseSubscribeChanel("colegiado_" + ModelUsuario.Num_colegiado);
                         });
                     }
 

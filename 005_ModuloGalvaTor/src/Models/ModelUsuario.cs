@@ -185,8 +185,8 @@ namespace Modulo_GalvaTor.Models
         }
 
         /// <summary>
-        /// Every missing key becomes an empty string. If parsing throws partway, the fields read so
-        /// far are kept, the rest stay null, and the partial object is still cached and returned.
+        /// Every missing key becomes an empty string. If parsing throws, null is cached and returned,
+        /// as for any other failed fetch.
         /// </summary>
         public static ModelUsuario FromJson(string json)
         {
@@ -209,7 +209,7 @@ namespace Modulo_GalvaTor.Models
             }
             catch (Exception e)
             {
-
+                resultado = null;
             }
             // Every parse, even a failed one, replaces the cached current user.
             currentUser = resultado;

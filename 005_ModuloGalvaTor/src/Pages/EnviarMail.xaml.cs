@@ -110,9 +110,10 @@ namespace Modulo_GalvaTor.Pages
 									try 
 									{
 										// The user may already have closed the page with Cancel or
-										// the close icon during the wait; any exception from this
-										// pop is swallowed.
-										Navigation.PopModalAsync ();
+										// the close icon during the wait; it is popped only while
+										// it is still the top modal page.
+										if (Navigation.ModalStack.Count > 0 && Navigation.ModalStack[Navigation.ModalStack.Count - 1] == this)
+											Navigation.PopModalAsync ();
 									} 
 									catch (Exception) 
 									{

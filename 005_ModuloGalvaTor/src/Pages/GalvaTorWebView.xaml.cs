@@ -68,7 +68,7 @@ namespace Modulo_GalvaTor.Pages
 				URL_Given = "login/home";
 			}
 
-			return uri;
+			return URL_Given;
 		}
 		private void InitStack(bool loading)
 		{
@@ -170,7 +170,7 @@ namespace Modulo_GalvaTor.Pages
 
 				Account acc = AccountController.GetLastConnectedAccount();
 
-				if (acc != null)
+				if (acc != null && acc.Properties.ContainsKey("Password"))
 				{
 					string username = acc.Username;
 					string pw = acc.Properties["Password"];
@@ -190,7 +190,7 @@ namespace Modulo_GalvaTor.Pages
 					}
 				}
 
-				// A missing stored account or a failed login both end here: the user is warned,
+				// A missing stored account or password, or a failed login, all end here: the user is warned,
 				// and the page closes after the alert is dismissed.
 				if (!autenticated) {
 					Device.BeginInvokeOnMainThread(async () => {

@@ -162,7 +162,9 @@ namespace Modulo_GalvaTor.Pages
                         });
 
                         //CUANDO ESTA TODO BIEN
+                        // Released once: closing the page during the wait below releases nothing more.
                         signal?.Release();
+                        signal = null;
 
 
                         // Waits one second off the UI thread so the success message stays visible,
@@ -174,8 +176,9 @@ namespace Modulo_GalvaTor.Pages
                             {
                                 try
                                 {
-
-                                    Navigation.PopModalAsync();
+                                    // The user may have closed the page during the wait already.
+                                    if (Navigation.ModalStack.Count > 0 && Navigation.ModalStack[Navigation.ModalStack.Count - 1] == this)
+                                        Navigation.PopModalAsync();
                                 }
                                 catch (Exception e) { }
                             });

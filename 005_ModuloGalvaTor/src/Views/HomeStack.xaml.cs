@@ -45,11 +45,11 @@ namespace Modulo_GalvaTor.Views
                 {
                     // Intento de login
                     Account account = AccountController.GetLastConnectedAccount();
-                    if (account != null)
+                    // An account saved without a "Password" entry can't sign in, so it gets the
+                    // connect button.
+                    if (account != null && account.Properties.ContainsKey("Password"))
                     {
                         string username = account.Username;
-                        // The Properties indexer throws if the account was saved without a
-                        // "Password" entry.
                         string password = account.Properties["Password"];
 
                         // The token is cleared before logging in, so the non-empty check after the

@@ -65,6 +65,9 @@ namespace AppColegio.Tests.Jobs
 
             Assert.Contains("Reiniciar", Run("pick Euskera"));
             Assert.Contains("[picker: Euskera]", Run("answer No"));
+            // With nobody signed in, the modules' cards are rebuilt in the chosen language.
+            Assert.Equal("eu-ES", Modulo_GalvaTor.GalvaTorController.GetCultureCode());
+            Assert.Equal("eu-ES", Modulo_Formacion.FormacionController.GetCultureCode());
 
             Run("pick Castellano");
             var restarted = Run("answer Si");

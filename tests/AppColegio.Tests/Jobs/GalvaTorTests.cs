@@ -53,6 +53,7 @@ namespace AppColegio.Tests.Jobs
             Start();
             SignInToGalvaTor();
             Assert.Contains(Card, Start());
+            AssertFailedAutoSignInShowsConectar("GalvaTor", "com.calvetix.galvatorcc", "colegiado");
         }
 
         [Fact]
