@@ -190,8 +190,8 @@ namespace Modulo_GalvaTor.Pages
 					}
 				}
 
-				// A missing stored account or password, or a failed login, all end here: the user is warned,
-				// and the page closes after the alert is dismissed.
+				// A missing stored account or password, or a failed login, all end here: the user
+				// is warned, and the page closes after the alert is dismissed.
 				if (!autenticated) {
 					Device.BeginInvokeOnMainThread(async () => {
 						await DisplayAlert(Modulo_GalvaTor.Resx.AppResources.Error_Credenciales_titulo, 
