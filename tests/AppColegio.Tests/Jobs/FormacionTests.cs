@@ -23,8 +23,7 @@ namespace AppColegio.Tests.Jobs
             return WaitFor("Activatie");
         }
 
-        static Account Stored(string user) =>
-            AccountStore.Create().FindAccountsForService("com.calvetix.tellenexformacion").FirstOrDefault(a => a.Username == user);
+        static Account Stored(string user) => Stored("com.calvetix.tellenexformacion", user);
 
         /// <summary>The colours of the enrolment dots of the listing on screen, hidden ones left out.</summary>
         static Color[] Dots() => Looper.MainLooper.Send(() =>

@@ -23,8 +23,7 @@ namespace AppColegio.Tests.Jobs
             return screen;
         }
 
-        static Account Stored(string user) =>
-            AccountStore.Create().FindAccountsForService("com.calvetix.galvatorcc").FirstOrDefault(a => a.Username == user);
+        static Account Stored(string user) => Stored("com.calvetix.galvatorcc", user);
 
         [Fact]
         public void SignIn_ChecksTheForm_ThenOpensCardMenuTellenexAndTopic()

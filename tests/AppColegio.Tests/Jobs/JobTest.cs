@@ -78,17 +78,20 @@ namespace AppColegio.Tests.Jobs
             }
         }
 
+        /// <summary>The account stored for the user in the service, or null.</summary>
+        protected static Account Stored(string service, string user) =>
+            AccountStore.Create().FindAccountsForService(service).FirstOrDefault(a => a.Username == user);
+
         /// <summary>
         /// A start whose auto sign-in fails, with the network down and then with the account
         /// stored without its password, shows the module's Conectar and leaves no old token stored.
         /// </summary>
         protected void AssertFailedAutoSignInShowsConectar(string module, string service, string user)
         {
-            Account Stored() => AccountStore.Create().FindAccountsForService(service).Single(a => a.Username == user);
             Assert.Contains(module + "\n[Conectar]", Offline(() => Start()));
-            Assert.Equal("", Stored().Properties["Token"]);
+            Assert.Equal("", Stored(service, user).Properties["Token"]);
 
-            var sinClave = Stored();
+            var sinClave = Stored(service, user);
             sinClave.Properties.Remove("Password");
             AccountStore.Create().Save(sinClave, service);
             Assert.Contains(module + "\n[Conectar]", Start());

@@ -4,7 +4,6 @@ using System.Linq;
 using Android.OS;
 using Modulo_Tellenex.Models;
 using Modulo_Tellenex.Pages;
-using Xamarin.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -165,7 +164,6 @@ namespace AppColegio.Tests.Jobs
             Assert.Contains("Novedades  [switch on]\nCirculares  [switch on]\nBolsa de Trabajo  [switch on]", Run("tap Recibir Push"));
         }
 
-        static string Guardado(string clave) =>
-            AccountStore.Create().FindAccountsForService("com.calvetix.tellenex").Single(a => a.Username == "configuration").Properties[clave];
+        static string Guardado(string clave) => Stored("com.calvetix.tellenex", "configuration").Properties[clave];
     }
 }
