@@ -10,7 +10,7 @@ namespace AppColegio
     {
         void SubscribeTo(string topic);
 
-        void SubscribeTo(string[] topica);
+        void SubscribeTo(string[] topics);
 
         void UnsubscribeTo(string topic);
 

@@ -142,7 +142,7 @@ namespace AppColegio.Droid
 
         public void MapIntent(string direccion, string nombre)
         {
-            MainActivity maindireccion = Forms.Context as MainActivity;
+            MainActivity main = Forms.Context as MainActivity;
             // Spaces become '+' so name and address form one query, e.g. "Calle Mayor 1" becomes
             // "Calle+Mayor+1".
             string dir = direccion.Replace(" ", "+");
@@ -152,7 +152,7 @@ namespace AppColegio.Droid
             try
             {
                 var intent = new Intent(Intent.ActionView, uri);
-                maindireccion.StartActivity(intent);
+                main.StartActivity(intent);
             }
             catch(Exception) { }
         }
