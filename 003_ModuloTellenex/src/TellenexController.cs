@@ -73,19 +73,19 @@ namespace Modulo_Tellenex {
         public static void UpdateFirebaseSubscriptions() {
             // The sender instance exists only so MessagingCenter has a TellenexController to send
             // from; it holds no state.
-            TellenexController app = new TellenexController();
+            TellenexController controller = new TellenexController();
             foreach (Firebase.FirebaseChannel channel in Firebase.Canales) {
                 if (AccountController.Current.Properties.ContainsKey(channel.Account_property)) {
                     // Subscribe only when the account property is the string "True" and push
                     // notifications are enabled for the account; any other value, including "true"
                     // in lowercase, unsubscribes.
                     if (AccountController.Current.Properties[channel.Account_property] == true.ToString() && AccountController.GetPushNotifications(AccountController.Current)) {
-                        app.FirebaseSubscribeChanel(channel.Canal);
+                        controller.FirebaseSubscribeChanel(channel.Canal);
                     } else {
-                        app.FirebaseUnsubscribeChanel(channel.Canal);
+                        controller.FirebaseUnsubscribeChanel(channel.Canal);
                     }
                 } else {
-                    app.FirebaseUnsubscribeChanel(channel.Canal);
+                    controller.FirebaseUnsubscribeChanel(channel.Canal);
                 }
             }
         }

@@ -54,8 +54,8 @@ namespace Modulo_Tellenex.Configuration
 		/// </summary>
 		public void LoadFromJson(string json)
 		{
-			var objeto = JObject.Parse(json).ToObject<SharedConfiguration>();
-			this.enablePushNotifications = objeto.EnablePushNotifications;
+			var config = JObject.Parse(json).ToObject<SharedConfiguration>();
+			this.enablePushNotifications = config.EnablePushNotifications;
 		}
 	}
 }

@@ -130,7 +130,7 @@ namespace Modulo_Tellenex.Models
                 JObject posts = JObject.Parse(json);
 
                 var jsonPosts = (from p in posts["posts"].Children() select p).ToList();
-                var listadoTareas = new List<NodoModel>();
+                var listadoNodos = new List<NodoModel>();
 
                 foreach (var p in jsonPosts)
                 {
@@ -151,10 +151,10 @@ namespace Modulo_Tellenex.Models
                         FechaAgenda = p["FechaAgenda"] != null ? p["FechaAgenda"].ToString() : ""
                     };
 
-                    listadoTareas.Add(item);
+                    listadoNodos.Add(item);
                 }
 
-                return listadoTareas;
+                return listadoNodos;
             }
             catch (Exception)
             {
@@ -210,7 +210,7 @@ namespace Modulo_Tellenex.Models
             // The title, image and attachment URLs are HTML-encoded. Contenido is appended as
             // received, because it is meant to be HTML. These rules apply in NodoViewer because
             // inline styles are removed there.
-            string titulo = "<style>body {margin-left:2%;margin-right: 2%;font-family: HelveticaNeue-Light,SanFrancisco,Arial,arial;font-size: 16px;}" +
+            string html = "<style>body {margin-left:2%;margin-right: 2%;font-family: HelveticaNeue-Light,SanFrancisco,Arial,arial;font-size: 16px;}" +
                     "p,h1,h2,h3,h4,h5,h6,a,span,label {font-family: HelveticaNeue-Light,SanFrancisco,Arial,arial; font-size: 16px;}" +
                     "hr {border-color: #871026}img {display: block;margin-left: auto;margin-right: auto;max-width:99%}" +
                     ".adjunto { text-align: center;font-size: 20px;font-weight: bold;display: block;color: #871026;}</style>" +
@@ -220,21 +220,21 @@ namespace Modulo_Tellenex.Models
             // built by them.
             if (this.Imagen != "")
             {
-                titulo += "<img src=\"" + WebUtility.HtmlEncode(this.Imagen) + "\" /><br/>";
+                html += "<img src=\"" + WebUtility.HtmlEncode(this.Imagen) + "\" /><br/>";
             };
 
-            titulo += this.Contenido;
+            html += this.Contenido;
 
             if (this.Adjunto != "")
             {
                 // The link text comes from the localized resources. The link is styled by the
                 // .adjunto rule above.
-                titulo += "<br/><a class=\"adjunto\" href=\"" + WebUtility.HtmlEncode(this.Adjunto) + "\">" + AppResources.DescargarAdjunto + "</a>";
+                html += "<br/><a class=\"adjunto\" href=\"" + WebUtility.HtmlEncode(this.Adjunto) + "\">" + AppResources.DescargarAdjunto + "</a>";
             }
 
             var r = new HtmlWebViewSource
             {
-                Html = titulo
+                Html = html
             };
             return r;
         }

@@ -65,14 +65,14 @@ namespace Modulo_Tellenex.Pages
         {
             BackgroundColor = Configuration.Style.ColorFondo;
 
-            if ("iOS" == Device.RuntimePlatform)
+            if (Device.iOS == Device.RuntimePlatform)
             {
                 _frame_calendar.HasShadow = false;
                 _frame_contenido.HasShadow = false;
             }
 
             _calendar.BorderColor = Configuration.Style.CALENDAR_BORDER_COLOR;
-            _calendar.BorderWidth = 3;
+            _calendar.BorderWidth = Configuration.Style.CALENDAR_BORDER_WIDTH;
             _calendar.BackgroundColor = Configuration.Style.CALENDAR_BACKGROUND_COLOR;
             _calendar.StartDay = Configuration.Style.CALENDAR_START_DAY;
             _calendar.TitleLeftArrowBorderColor = Configuration.Style.CALENDAR_TITLE_LEFT_ARROW_BORDER_COLOR;
@@ -168,7 +168,7 @@ namespace Modulo_Tellenex.Pages
                 List<NodoModel> nodos = new List<NodoModel>();
                 try
                 {
-                    nodos = await NodoModel.GetNodos("", "", "", true, (15).ToString());
+                    nodos = await NodoModel.GetNodos("", "", "", true, Configuration.TellenexConfiguration.POST_PER_CLICK.ToString());
                 }
                 catch (Exception)
                 {

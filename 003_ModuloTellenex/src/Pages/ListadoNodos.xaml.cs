@@ -79,17 +79,17 @@ namespace Modulo_Tellenex.Pages
                     if (categoria != "")
                     {
                         // All three queries ask for 15 items per page.
-                        Nodos = await Models.NodoModel.GetNodos(categoria, "", "", false, 15.ToString());
+                        Nodos = await Models.NodoModel.GetNodos(categoria, "", "", false, Configuration.TellenexConfiguration.POST_PER_CLICK.ToString());
                     }
                     else if (buscar != "")
                     {
                         if (buscar == "agenda")
                         {
-                            Nodos = await Models.NodoModel.GetNodos("", "", "", true, 15.ToString());
+                            Nodos = await Models.NodoModel.GetNodos("", "", "", true, Configuration.TellenexConfiguration.POST_PER_CLICK.ToString());
                         }
                         else
                         {
-                            Nodos = await Models.NodoModel.GetNodos("", buscar, "", false, 15.ToString());
+                            Nodos = await Models.NodoModel.GetNodos("", buscar, "", false, Configuration.TellenexConfiguration.POST_PER_CLICK.ToString());
                         }
                     }
                 }

@@ -29,7 +29,7 @@ namespace Modulo_Tellenex.Resx
         /// </summary>
         public TranslateExtension()
         {
-            cultureInfo = cultureInfo = CultureManager.CurrentCulture;
+            cultureInfo = CultureManager.CurrentCulture;
         }
 
         public string Text { get; set; }

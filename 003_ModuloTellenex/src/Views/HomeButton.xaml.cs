@@ -139,9 +139,9 @@ namespace Modulo_Tellenex.Views
                             {
                                 Command = new Command(() =>
                                 {
-                                    var _lp = new Pages.ListadoNodos(this.categoria, Templates.GetTemplate(this.templateId));
-                                    _lp.Title = Configuration.Categorias.GetNombre(this.categoria);
-                                    Navigation.PushAsync(_lp);
+                                    var page = new Pages.ListadoNodos(this.categoria, Templates.GetTemplate(this.templateId));
+                                    page.Title = Configuration.Categorias.GetNombre(this.categoria);
+                                    Navigation.PushAsync(page);
                                 })
                             });
                         }
@@ -157,9 +157,9 @@ namespace Modulo_Tellenex.Views
                             {
                                 Command = new Command(() =>
                                 {
-                                    var _lp = new Pages.ListadoNodos(Templates.GetTemplate(this.templateId), "novedades");
-                                    _lp.Title = "Agenda";
-                                    Navigation.PushAsync(_lp);
+                                    var page = new Pages.ListadoNodos(Templates.GetTemplate(this.templateId), "novedades");
+                                    page.Title = "Agenda";
+                                    Navigation.PushAsync(page);
                                 })
                             });
                             break;
@@ -171,9 +171,9 @@ namespace Modulo_Tellenex.Views
                             {
                                 Command = new Command(() =>
                                 {
-                                    var _lp = new Pages.ListadoNodos(Templates.GetTemplate(this.templateId),this.buscar);
-                                    _lp.Title = Configuration.Categorias.GetNombre(this.buscar);
-                                    Navigation.PushAsync(_lp);
+                                    var page = new Pages.ListadoNodos(Templates.GetTemplate(this.templateId),this.buscar);
+                                    page.Title = Configuration.Categorias.GetNombre(this.buscar);
+                                    Navigation.PushAsync(page);
                                 })
                             });
                         }
@@ -197,9 +197,9 @@ namespace Modulo_Tellenex.Views
                         {
                             Command = new Command(() =>
                             {
-                                var _lp = new Pages.ListFolder(cat);
-                                _lp.Title = Configuration.Categorias.GetNombre(this.categoria);
-                                Navigation.PushAsync(_lp);
+                                var page = new Pages.ListFolder(cat);
+                                page.Title = Configuration.Categorias.GetNombre(this.categoria);
+                                Navigation.PushAsync(page);
                             })
                         });
                     } else if (buscar != "") {
@@ -207,9 +207,9 @@ namespace Modulo_Tellenex.Views
                             this._stack.GestureRecognizers.Clear();
                             this._stack.GestureRecognizers.Add(new TapGestureRecognizer {
                                 Command = new Command(() => {
-                                    var _lp = new Pages.ListadoNodos(Templates.GetTemplate(this.templateId), "agenda");
-                                    _lp.Title = "Agenda";
-                                    Navigation.PushAsync(_lp);
+                                    var page = new Pages.ListadoNodos(Templates.GetTemplate(this.templateId), "agenda");
+                                    page.Title = "Agenda";
+                                    Navigation.PushAsync(page);
                                 })
                             });
                             break;
@@ -224,9 +224,9 @@ namespace Modulo_Tellenex.Views
                     {
                         Command = new Command(() =>
                         {
-                            var _lp = new Pages.Calendario();
-                            _lp.Title = Configuration.Categorias.GetNombre(this.categoria);
-                            Navigation.PushAsync(_lp);
+                            var page = new Pages.Calendario();
+                            page.Title = Configuration.Categorias.GetNombre(this.categoria);
+                            Navigation.PushAsync(page);
                         })
                     });
                     break;

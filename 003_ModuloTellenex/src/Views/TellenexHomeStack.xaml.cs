@@ -8,16 +8,16 @@ namespace Modulo_Tellenex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TellenexHomeStack : ContentView
     {
-        int columnas = 3;
+        int columnas = HomeStack.HOME_NUM_COLUMNAS;
         public TellenexHomeStack()
         {
             InitializeComponent();
             InitStyle();
             InitItems();
-            TellenexController app = new TellenexController();
+            TellenexController controller = new TellenexController();
             // "mensajes" is subscribed on every construction of the stack, whatever the access
             // rights.
-            app.FirebaseSubscribeChanel("mensajes");
+            controller.FirebaseSubscribeChanel("mensajes");
         }
 
         void InitStyle() {
@@ -46,11 +46,11 @@ namespace Modulo_Tellenex.Views
                 // private access every button shows.
                 if (IsAuthorizedOrPublic(b.Categoria) || IsAuthorizedOrPublic(b.Buscar)) {
                     _grid_items.Children.Add(b, x, y);
-                    TellenexController app = new TellenexController();
+                    TellenexController controller = new TellenexController();
                     // An empty Canal means the button has no push channel.
                     if (b.Canal != "")
                     {
-                        app.FirebaseSubscribeChanel(b.Canal);
+                        controller.FirebaseSubscribeChanel(b.Canal);
                     }
                     
                     // Fills row by row: with 3 columns the fourth visible button lands at (0,1).

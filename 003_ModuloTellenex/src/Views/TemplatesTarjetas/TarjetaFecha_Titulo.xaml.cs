@@ -64,7 +64,7 @@ namespace Modulo_Tellenex.Views.TemplatesTarjetas
         {
             // The shadow is turned off on iOS and on for every other platform, overriding
             // HasShadow="True" in the XAML.
-            _frame.HasShadow = Device.RuntimePlatform != "iOS";
+            _frame.HasShadow = Device.RuntimePlatform != Device.iOS;
             _frame.BackgroundColor = Configuration.Style.ColorTarjeta;
             _dia.TextColor = Configuration.Style.ColorPrimario;
             _mes.TextColor = Configuration.Style.ColorPrimario;

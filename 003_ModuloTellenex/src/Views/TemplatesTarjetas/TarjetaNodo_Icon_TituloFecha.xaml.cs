@@ -98,7 +98,7 @@ namespace Modulo_Tellenex.Views.TemplatesTarjetas
         /// </summary>
         public void InitStyle()
         {
-            _frame.HasShadow = ("iOS" == Device.RuntimePlatform ? false : true);
+            _frame.HasShadow = (Device.iOS == Device.RuntimePlatform ? false : true);
             _frame.BackgroundColor = Configuration.Style.ColorTarjeta;
             _icon.TextColor = Configuration.Style.ColorTexto;
             _titulo.TextColor = Configuration.Style.ColorTexto;
