@@ -80,8 +80,7 @@ namespace Modulo_Formacion
 
 		public static string GetCultureCode()
 		{
-			string cultureCode = CultureManager.GetCultureCode(CultureManager.CultureInfoToCulture(AppResources.Culture));
-			return cultureCode;
+			return CultureManager.GetCultureCode(CultureManager.CultureInfoToCulture(AppResources.Culture));
 		}
 
 		#region MessagingCenter
@@ -91,7 +90,7 @@ namespace Modulo_Formacion
 		/// </summary>
 		/// <param name="user">Usuario de formación que se ha logeado </param>
 		/// <param name="pass">Contraseña del usuario </param>
-		internal void IFormacionLoggedIn(string user, string pass)
+		internal void FormacionLoggedIn(string user, string pass)
 		{
 			Dictionary<string, string> data = new Dictionary<string, string>
 			{
@@ -126,7 +125,7 @@ namespace Modulo_Formacion
 			// The host shows an action sheet whose option text maps to the action it runs.
 			Xamarin.Forms.MessagingCenter.Send(this, "DisplayActionSheet", new Dictionary<string, Action>
 			{
-				{ AppResources.CerrarSesison, new Action(() => { CerrarSesion(); }) },
+				{ AppResources.CerrarSesison, () => { CerrarSesion(); } },
 			});
 		}
 

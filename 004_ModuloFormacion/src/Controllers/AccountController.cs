@@ -102,8 +102,8 @@ namespace Modulo_Formacion.Controllers
                                         .OrderByDescending(acc => acc.Properties["Date"]);
             if (accounts.Count() <= 0){
               
-                var account = AccountStore.Create().FindAccountsForService(Configuration.FormacionConfiguration.CREDENTIALS_STORE_PATH);
-                return account.FirstOrDefault();
+                var allAccounts = AccountStore.Create().FindAccountsForService(Configuration.FormacionConfiguration.CREDENTIALS_STORE_PATH);
+                return allAccounts.FirstOrDefault();
             }
             
             return accounts.FirstOrDefault();

@@ -118,7 +118,7 @@ namespace Modulo_Formacion.Models
 				{
 					client.BaseAddress = new Uri("https://training.example/project/WebServices/");
 
-					HttpResponseMessage response = await client.GetAsync("GetNodos.aspx?token=" + token);
+					HttpResponseMessage response = await client.GetAsync(FormacionConfiguration.FORMACION_NODOS_URL + "?token=" + token);
 
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
@@ -158,10 +158,10 @@ namespace Modulo_Formacion.Models
 				// read it.
 				string jsonArray = "{\"body\":" + json + "}";
 
-				JToken obj = JObject.Parse(jsonArray)["body"];
+				JToken jarray = JObject.Parse(jsonArray)["body"];
 				List<CursoModel> cursos = new List<CursoModel>();
 
-				foreach (JToken node in obj)
+				foreach (JToken node in jarray)
 				{
 					cursos.Add(ParseFromJson(node));
 				}
@@ -194,7 +194,7 @@ namespace Modulo_Formacion.Models
 					if (idCurso != "")
 						parameters += "&idC=" + idCurso;
 
-					HttpResponseMessage response = await client.GetAsync("GetCurso.aspx"+ parameters);
+					HttpResponseMessage response = await client.GetAsync(FormacionConfiguration.FORMACION_CURSO_URL + parameters);
 
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
@@ -234,7 +234,7 @@ namespace Modulo_Formacion.Models
 				{
 					client.BaseAddress = new Uri("https://training.example/project/WebServices/");
 
-					HttpResponseMessage response = await client.GetAsync("GetMisCursos.aspx?token=" + token);
+					HttpResponseMessage response = await client.GetAsync(FormacionConfiguration.FORMACION_MIS_CURSOS_URL + "?token=" + token);
 
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
@@ -273,7 +273,7 @@ namespace Modulo_Formacion.Models
 				{
 					client.BaseAddress = new Uri("https://training.example/project/WebServices/");
 
-					string parameters = "SetInscripcion.aspx?token=" + token;
+					string parameters = FormacionConfiguration.FORMACION_INSCRIBIRSE_URL + "?token=" + token;
 					// The course id takes priority. The publication id is sent only when the
 					// course id is empty.
 					if (idCurso != "")
@@ -409,10 +409,10 @@ namespace Modulo_Formacion.Models
 			{
 				// This feed is an object whose "curso" member holds the array of courses. The
 				// method returns null if that member is missing or the JSON is malformed.
-				JToken obj = JObject.Parse(json)["curso"];
+				JToken jarray = JObject.Parse(json)["curso"];
 				List<CursoModel> cursos = new List<CursoModel>();
 
-				foreach (JToken node in obj)
+				foreach (JToken node in jarray)
 				{
 					cursos.Add(ParseFromJson_SYDATO(node));
 				}

@@ -214,7 +214,7 @@ namespace Modulo_Formacion.Models
                     {
                         if (inscripcion == "confirmado")
                         {
-                            curso.estado = 2; ;
+                            curso.estado = 2;
                         }
                         else
                         {

@@ -184,7 +184,7 @@ namespace Modulo_Formacion.Models
 
                         
 
-                        new FormacionController().IFormacionLoggedIn(user, pass); 
+                        new FormacionController().FormacionLoggedIn(user, pass); 
                     }
                     
                     return result;

@@ -26,9 +26,9 @@ namespace Modulo_Formacion.Pages
 
         }
 
-        public ListadoCursos(SelectorCursos cursos)
+        public ListadoCursos(SelectorCursos tipoCursos)
         {
-            this.tipoCursos = cursos;
+            this.tipoCursos = tipoCursos;
             InitializeComponent();
 
             InitStyle();

@@ -154,7 +154,7 @@ namespace Modulo_Formacion.Pages
             Task.Run(async () =>
             {
                 // Only status 200 counts as success; any other code takes the failure path below.
-                if ((int)(await Usuario.Login(_entry_usuario.Text, _entry_password.Text)).StatusCode == 200)
+                if ((await Usuario.Login(_entry_usuario.Text, _entry_password.Text)).StatusCode == System.Net.HttpStatusCode.OK)
                 #endregion
                 { // Login correcto
                     // Establecer comportamiento tras login satisfactorio

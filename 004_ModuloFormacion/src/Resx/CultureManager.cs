@@ -42,8 +42,7 @@ namespace Modulo_Formacion.Resx
         {
             // An unknown name does not throw. FirstOrDefault yields a default pair, so the result
             // is default(Culture), the enum's zero value.
-            var item = cultureNames.FirstOrDefault(c => c.Value == language);
-            return item.Key; ;
+            return cultureNames.FirstOrDefault(c => c.Value == language).Key;
         }
 
         public static String GetCultureCode(Culture language)
@@ -53,8 +52,7 @@ namespace Modulo_Formacion.Resx
 
         public static Culture ParseCultureCode(String code)
         {
-            var item = cultureCodes.FirstOrDefault(c => c.Value == code);
-            return item.Key; ;
+            return cultureCodes.FirstOrDefault(c => c.Value == code).Key;
 
         }
 

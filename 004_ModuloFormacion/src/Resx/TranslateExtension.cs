@@ -28,7 +28,7 @@ namespace Modulo_Formacion.Resx
         {
             // The culture is captured once, when XAML creates the extension. Changing
             // CurrentCulture later does not retranslate pages that already exist.
-            cultureInfo = cultureInfo = CultureManager.CurrentCulture;
+            cultureInfo = CultureManager.CurrentCulture;
 
         }
         public string Text { get; set; }

@@ -59,30 +59,30 @@ namespace Modulo_Formacion.Views
 
             // A no-op default means an unknown action id gives a tap that does nothing rather than
             // a null command.
-            Action Action = () => { return; };
+            Action tapAction = () => { return; };
 
             // Ids 1 to 4 open all courses, my courses, profile and activation; anything else does
             // nothing.
             switch (action)
             {
                 case 1:
-                    Action = () => { Navigation.PushAsync(new ListadoCursos(SelectorCursos.TODOS) { Title = AppResources.Cursos }); };
+                    tapAction = () => { Navigation.PushAsync(new ListadoCursos(SelectorCursos.TODOS) { Title = AppResources.Cursos }); };
                     break;
                 case 2:
-                    Action = () => { Navigation.PushAsync(new ListadoCursos(SelectorCursos.MIS_CURSOS) { Title = AppResources.MisCursos }); };
+                    tapAction = () => { Navigation.PushAsync(new ListadoCursos(SelectorCursos.MIS_CURSOS) { Title = AppResources.MisCursos }); };
                     break;
                 case 3:
-                    Action = () => { Navigation.PushAsync(new MiPerfil { Title = AppResources.Perfil }); };
+                    tapAction = () => { Navigation.PushAsync(new MiPerfil { Title = AppResources.Perfil }); };
                     break;
                 case 4:
-                    Action = () => { Navigation.PushAsync(new ListadoCursos(SelectorCursos.ACTIVATIE) { Title = AppResources.Activatie }); };
+                    tapAction = () => { Navigation.PushAsync(new ListadoCursos(SelectorCursos.ACTIVATIE) { Title = AppResources.Activatie }); };
                     break;
                 default:
                     break;
             }
 
             // The tap goes on the stack, not the frame, so taps on the frame padding are ignored.
-            _stack.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(Action) });
+            _stack.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(tapAction) });
         }
 
         private void InitStyle()

@@ -136,7 +136,7 @@ namespace Modulo_Formacion.Views
             _title_ellipsis.BackgroundColor = Configuration.Style.ColorPrimario;
 
             // Ocultar sombra para iOS
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // On iOS the frame is drawn without a shadow.
                 _frame.HasShadow = false;

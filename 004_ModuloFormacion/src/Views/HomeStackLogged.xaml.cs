@@ -21,7 +21,7 @@ namespace Modulo_Formacion.Views
         private void InitStyle()
         {
             // Three equal star columns; this count must match the wrap limit in InitItems.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Configuration.HomeStack.HOME_NUM_COLUMNAS; i++)
                 this._grid_items.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
         }
         /// <summary>
@@ -36,7 +36,7 @@ namespace Modulo_Formacion.Views
             {
                 _grid_items.Children.Add(button, _currentColumnIndex, _currentRowIndex);
                 _currentColumnIndex++;
-                if (_currentColumnIndex >= 3)
+                if (_currentColumnIndex >= Configuration.HomeStack.HOME_NUM_COLUMNAS)
                 {
                     _currentColumnIndex = 0;
                     _currentRowIndex++;

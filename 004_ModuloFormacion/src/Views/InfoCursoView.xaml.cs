@@ -25,14 +25,14 @@ namespace Modulo_Formacion.Views
             // assigned before this check, so it can be null afterwards.
             if (curso == null) return;
 
-            Color fColor = Modulo_Formacion.Configuration.Style.ColorPrimario;
-            Color gColor = Modulo_Formacion.Configuration.Style.ColorFondo;
+            Color primaryColor = Modulo_Formacion.Configuration.Style.ColorPrimario;
+            Color bgColor = Modulo_Formacion.Configuration.Style.ColorFondo;
 
-            _frame0.BackgroundColor = gColor;
-            _stack0.BackgroundColor = gColor;
+            _frame0.BackgroundColor = bgColor;
+            _stack0.BackgroundColor = bgColor;
             // The frame's shadow is turned off only when the runtime platform is iOS; other
             // platforms keep the XAML setting.
-            if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+            if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
             {
                 _frame0.HasShadow = false;
             }
@@ -78,41 +78,41 @@ namespace Modulo_Formacion.Views
 
             if (curso.Objetivos != "")
             {
-                var descripcionButton = new Button { Text = " " + AppResources.Objetivos + " ", BackgroundColor = Modulo_Formacion.Configuration.Style.ColorPrimario, TextColor = Modulo_Formacion.Configuration.Style.ColorTextoSobrePrimario, BorderColor = Modulo_Formacion.Configuration.Style.ColorPrimario, CornerRadius = 15 };
-                descripcionButton.Clicked += (sender, args) =>
+                var objetivosButton = new Button { Text = " " + AppResources.Objetivos + " ", BackgroundColor = Modulo_Formacion.Configuration.Style.ColorPrimario, TextColor = Modulo_Formacion.Configuration.Style.ColorTextoSobrePrimario, BorderColor = Modulo_Formacion.Configuration.Style.ColorPrimario, CornerRadius = 15 };
+                objetivosButton.Clicked += (sender, args) =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {                            
                         Navigation.PushAsync(new Modulo_Formacion.Pages.NodoViewer(new Xamarin.Forms.HtmlWebViewSource { Html = curso.Objetivos }) { Title = AppResources.Objetivos });
                     });
                 };
-                _stack0.Children.Add(descripcionButton);
+                _stack0.Children.Add(objetivosButton);
             }
 
             if(curso.Programa != "")
             {
-                var descripcionButton = new Button { Text = " "+AppResources.Programa+" ", BackgroundColor = Modulo_Formacion.Configuration.Style.ColorPrimario, TextColor = Modulo_Formacion.Configuration.Style.ColorTextoSobrePrimario, BorderColor = Modulo_Formacion.Configuration.Style.ColorPrimario, CornerRadius = 15 };
-                descripcionButton.Clicked += (sender, args) =>
+                var programaButton = new Button { Text = " "+AppResources.Programa+" ", BackgroundColor = Modulo_Formacion.Configuration.Style.ColorPrimario, TextColor = Modulo_Formacion.Configuration.Style.ColorTextoSobrePrimario, BorderColor = Modulo_Formacion.Configuration.Style.ColorPrimario, CornerRadius = 15 };
+                programaButton.Clicked += (sender, args) =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {                            
                         Navigation.PushAsync(new Modulo_Formacion.Pages.NodoViewer(new Xamarin.Forms.HtmlWebViewSource { Html = curso.Programa }) { Title = AppResources.Programa});
                     });
                 };
-                _stack0.Children.Add(descripcionButton);
+                _stack0.Children.Add(programaButton);
             }
 
             if(curso.Requisitos != "")
             {
-                var descripcionButton = new Button { Text = " "+AppResources.Requisitos+" ", BackgroundColor = Modulo_Formacion.Configuration.Style.ColorPrimario, TextColor = Modulo_Formacion.Configuration.Style.ColorTextoSobrePrimario, BorderColor = Modulo_Formacion.Configuration.Style.ColorPrimario, CornerRadius = 15 };
-                descripcionButton.Clicked += (sender, args) =>
+                var requisitosButton = new Button { Text = " "+AppResources.Requisitos+" ", BackgroundColor = Modulo_Formacion.Configuration.Style.ColorPrimario, TextColor = Modulo_Formacion.Configuration.Style.ColorTextoSobrePrimario, BorderColor = Modulo_Formacion.Configuration.Style.ColorPrimario, CornerRadius = 15 };
+                requisitosButton.Clicked += (sender, args) =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {                            
                         Navigation.PushAsync(new Modulo_Formacion.Pages.NodoViewer(new Xamarin.Forms.HtmlWebViewSource { Html = curso.Requisitos }) { Title = AppResources.Requisitos});
                     });
                 };
-                _stack0.Children.Add(descripcionButton);
+                _stack0.Children.Add(requisitosButton);
             }
 
 
@@ -185,8 +185,8 @@ namespace Modulo_Formacion.Views
                 var botonDescarga = new FormsPlugin.Iconize.IconButton {
                     HorizontalOptions=LayoutOptions.End,
                     Text = "fa-download",
-                    BackgroundColor = fColor,
-                    TextColor = gColor,
+                    BackgroundColor = primaryColor,
+                    TextColor = bgColor,
                     CornerRadius = 10,
                     Command = new Command(() =>
                     {

@@ -58,7 +58,7 @@ namespace Modulo_Formacion.Views
         public void Init()
         {
             _tarjeta_titulo.Text = nodo.Titulo;
-            _tarjeta_imagen.Source = (ImageSource)nodo.Imagen;
+            _tarjeta_imagen.Source = nodo.Imagen;
             _stack_tarjeta.BackgroundColor = Color.White;
             _card_frame.BackgroundColor = Color.White;
 

@@ -81,11 +81,11 @@ namespace Modulo_Formacion.Views
                         }
                         else if (!string.IsNullOrEmpty(notificacion.IdNodo))
                         {
-                            string uri = notificacion.IdNodo == null ? "" : notificacion.IdNodo;
+                            string idNodo = notificacion.IdNodo == null ? "" : notificacion.IdNodo;
                             var button = new Button() { BackgroundColor = Configuration.Style.ColorPrimario, TextColor = Configuration.Style.ColorTextoSobrePrimario, Text = " " + Resx.AppResources.MasInfo + " " };
                             button.Clicked += (object s, EventArgs args) =>
                             {
-                                Navigation.PushAsync(new Modulo_Tellenex.Pages.NodoViewer(uri) { Title = Resx.AppResources.Informacion });
+                                Navigation.PushAsync(new Modulo_Tellenex.Pages.NodoViewer(idNodo) { Title = Resx.AppResources.Informacion });
                             };
 
                             btns.Children.Add(button);

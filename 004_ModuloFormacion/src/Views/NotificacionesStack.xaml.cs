@@ -16,10 +16,10 @@ namespace Modulo_Formacion.Views
             // arrive.
             _ = Task.Run(async () =>
             {
-                var taskResult = await new NotificacionModel().GetNotificaciones();
-                if (taskResult != null)
+                var notificaciones = await new NotificacionModel().GetNotificaciones();
+                if (notificaciones != null)
                 {
-                    foreach (NotificacionModel notificacion in taskResult)
+                    foreach (NotificacionModel notificacion in notificaciones)
                     {
                         // Children may only change on the UI thread, so each frame is added
                         // through the main thread.
