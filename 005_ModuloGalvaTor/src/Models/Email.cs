@@ -57,7 +57,7 @@ namespace Modulo_GalvaTor.Models
         /// </summary>
         public async Task<bool> SendMail()
         {
-            var apiEndpoint = "https://colegio.example/application/enviaremail.aspx";
+            var apiEndpoint = Configuration.GalvaTorConfiguration.GALVATOR_ENVIAR_MAIL_URL;
             try
             {
                 using (var client = new HttpClient())

@@ -26,7 +26,7 @@ namespace Modulo_GalvaTor.Models
                     new System.Collections.Generic.KeyValuePair<string, string>("user", user),
                     new System.Collections.Generic.KeyValuePair<string, string>("pass", pass)
                     });
-                    string apiEndpoint = "https://" + Configuration.GalvaTorConfiguration.GALVATOR_DOMINIO_NOHTTP + "/application/loginApp";
+                    string apiEndpoint = Configuration.GalvaTorConfiguration.GALVATOR_LOGIN;
                     HttpResponseMessage result = await client.PostAsync(apiEndpoint, content);
 
                     // The body is read before the status check, so on success it becomes the
@@ -38,15 +38,14 @@ namespace Modulo_GalvaTor.Models
                         // because GetUsuario reads the token from the current account and returns
                         // null when it is empty.
                         SaveCredentials(user, pass, token);
-                        GalvaTorController galvator = new GalvaTorController();
-                        galvator.GalvaTorLoggedIn(user, pass);
+                        new GalvaTorController().GalvaTorLoggedIn(user, pass);
                         // Awaited, so Login returns only after the record is loaded; if GetUsuario
                         // returns null, no member channel is subscribed and the login still counts.
                         await Task.Run(async () =>
                         {
-                            ModelUsuario ModelUsuario = await ModelUsuario.GetUsuario();
+                            ModelUsuario usuario = await ModelUsuario.GetUsuario();
                             new GalvaTorController().GalvaTorUserDataReady();
-                            if (ModelUsuario != null) new GalvaTorController().FirebaseSubscribeChanel("colegiado_" + ModelUsuario.Num_colegiado);
+                            if (usuario != null) new GalvaTorController().FirebaseSubscribeChanel("colegiado_" + usuario.Num_colegiado);
                         });
                     }
 
@@ -61,11 +60,11 @@ namespace Modulo_GalvaTor.Models
 
 
 
-        private static Account SaveCredentials(string user, string pass, string response)
+        private static Account SaveCredentials(string user, string pass, string token)
         {
 
             // A null body is stored as an empty token, which GetUsuario treats as not signed in.
-            return AccountController.SaveCredentials(user, pass, response == null ? "" : response);
+            return AccountController.SaveCredentials(user, pass, token == null ? "" : token);
         }
 
 

@@ -231,7 +231,7 @@ namespace Modulo_GalvaTor.Models
             ModelUsuario usuario = null;
 
             // The token goes into the query string as it is, with no escaping.
-            var apiEndpoint = "https://" + Configuration.GalvaTorConfiguration.GALVATOR_DOMINIO_NOHTTP + "/application/datospersonales.aspx?token=" + token;
+            var apiEndpoint = Configuration.GalvaTorConfiguration.GALVATOR_GET_USER_DATA + token;
             try
             {
                 using (var client = new HttpClient())

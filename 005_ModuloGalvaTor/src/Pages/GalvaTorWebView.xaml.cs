@@ -65,7 +65,7 @@ namespace Modulo_GalvaTor.Pages
 			}
 
 			if (URL_Given.Contains ("https://portal.example/application/loginApp") || URL_Given.Contains ("login")) {
-				URL_Given = "login/home";
+				URL_Given = GalvaTorConfiguration.GALVATOR_DEFAULT_URL;
 			}
 
 			return URL_Given;
@@ -103,11 +103,11 @@ namespace Modulo_GalvaTor.Pages
 			InitStack (true);
 
 			// CREO EL WEBVIEW Y ASI CONFIGURO SU URL A MOSTRAR
-			Uri ur = GalvaTorConfiguration.GetRedireccionUri (AccountController.Token, uri);
+			Uri redireccionUri = GalvaTorConfiguration.GetRedireccionUri (AccountController.Token, uri);
 
 			wb = new WebView
 			{
-				Source = ur,
+				Source = redireccionUri,
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				IsVisible = false
@@ -178,9 +178,9 @@ namespace Modulo_GalvaTor.Pages
 					// The token is cleared first, so the check below passes only if Login stored a
 					// new non-empty token.
 					AccountController.UpdateToken(username, "");
-					var status = await LoginModel.Login(username, pw);
+					var response = await LoginModel.Login(username, pw);
 
-					if (status.StatusCode == System.Net.HttpStatusCode.OK && AccountController.Token != "") {
+					if (response.StatusCode == System.Net.HttpStatusCode.OK && AccountController.Token != "") {
 						autenticated = true;
 						// SetWB rebuilds the page layout, so it runs on the main thread.
 						Device.BeginInvokeOnMainThread(() =>

@@ -138,7 +138,7 @@ namespace Modulo_GalvaTor.Pages
                 var result = await LoginModel.Login(_entry_usuario.Text, _entry_password.Text);
                 // Only status 200 counts as success; any other code, including other 2xx codes,
                 // takes the error branch.
-                if ((int)result.StatusCode == 200) 
+                if (result.StatusCode == System.Net.HttpStatusCode.OK) 
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {

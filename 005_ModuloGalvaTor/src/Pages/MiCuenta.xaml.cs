@@ -36,7 +36,7 @@ namespace Modulo_GalvaTor.Pages
             foreach (Frame view in _stack_frames.Children)
             {
                 view.BackgroundColor = Configuration.Style.ColorTarjeta;
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     view.HasShadow = false;
                 }

@@ -58,12 +58,12 @@ namespace Modulo_GalvaTor.Views
 
 			_icon.Text = icono;
 			_label.Text = label;
-			Action a = () => { };
+			Action tapAction = () => { };
 			// Only action 1 has a tap behaviour; any other id gives a button that does nothing.
 			if (action == 1) {
-				a = () => Navigation.PushAsync (new Pages.GalvaTorWebView ("login/home") {Title = AppResources.GalvaTor});
+				tapAction = () => Navigation.PushAsync (new Pages.GalvaTorWebView (GalvaTorConfiguration.GALVATOR_PAGE_HOME) {Title = AppResources.GalvaTor});
 			}
-			_stack.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(a) });
+			_stack.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(tapAction) });
 		}
 
 		public HomeButton(string icono, string label, string url)
@@ -80,10 +80,10 @@ namespace Modulo_GalvaTor.Views
 			// Each tap signs in again with the last connected account's saved password before the
 			// portal opens.
 			_stack.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(async () => {
-				Account a = AccountController.GetLastConnectedAccount();
-				if (a != null) {
-					string user = a.Username;
-					string pass = a.Properties["Password"];
+				Account account = AccountController.GetLastConnectedAccount();
+				if (account != null) {
+					string user = account.Username;
+					string pass = account.Properties["Password"];
 					// Clears the stored token before the login, so a failed login leaves no old
 					// token.
 					AccountController.UpdateToken (user, "");
@@ -91,7 +91,7 @@ namespace Modulo_GalvaTor.Views
 					var response = await LoginModel.Login (user, pass);
 					// Any status other than 200, or no saved account, leaves the tap without
 					// effect.
-					if ((int)response.StatusCode == 200) {
+					if (response.StatusCode == System.Net.HttpStatusCode.OK) {
 						Navigation.PushAsync (new GalvaTorWebView (url) {Title = AppResources.GalvaTor});
 					}
 				}

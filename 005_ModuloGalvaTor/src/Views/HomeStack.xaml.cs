@@ -60,7 +60,7 @@ namespace Modulo_GalvaTor.Views
 
                         // Both a 200 status and a fresh token are needed before the card counts as
                         // signed in.
-                        if ((int)response.StatusCode == 200 && AccountController.Token != "")
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK && AccountController.Token != "")
                         {
                             autenticated = true;
                             Device.BeginInvokeOnMainThread(() => { CargarContenidoAutentificado(); });
@@ -74,7 +74,7 @@ namespace Modulo_GalvaTor.Views
                     // The task runs on a worker thread, so every change to the view goes through
                     // the main thread.
                     Device.BeginInvokeOnMainThread(() => {
-                        _formacion_content.Children.Clear(); _formacion_content.Children.Add(LoginButton);
+                        _galvator_content.Children.Clear(); _galvator_content.Children.Add(LoginButton);
                         _title_ellipsis.IsVisible = false;
                     });
                 }
@@ -89,7 +89,7 @@ namespace Modulo_GalvaTor.Views
             }
             _frame.BackgroundColor = Configuration.Style.ColorTarjeta;
             _title_box.BackgroundColor = Configuration.Style.ColorPrimario;
-            _title_formacion.TextColor = Configuration.Style.ColorTextoSobrePrimario;
+            _title_galvator.TextColor = Configuration.Style.ColorTextoSobrePrimario;
             _title_ellipsis.TextColor = Configuration.Style.ColorTextoSobrePrimario;
             _activityIndicator.Color = Configuration.Style.ColorBlue;
             _title_ellipsis.BackgroundColor = Configuration.Style.ColorPrimario;
@@ -97,10 +97,10 @@ namespace Modulo_GalvaTor.Views
 
         private void CargarContenidoAutentificado()
         {       
-            _formacion_content.Children.Clear();
+            _galvator_content.Children.Clear();
             // The options menu is shown only while signed-in content is on screen.
             _title_ellipsis.IsVisible = true;
-            _formacion_content.Children.Add(new HomeStackLogged());
+            _galvator_content.Children.Add(new HomeStackLogged());
         }
 
         private Button LoginButton

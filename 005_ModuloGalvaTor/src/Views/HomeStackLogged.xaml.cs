@@ -18,7 +18,7 @@ namespace Modulo_GalvaTor.Views
 		/// </summary>
 		private void InitStyle()
 		{
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < Configuration.HomeStack.HOME_NUM_COLUMNAS; i++)
 				_grid_items.ColumnDefinitions.Add(new ColumnDefinition{Width = new GridLength(1, GridUnitType.Star)});
 		}
 		/// <summary>
@@ -36,7 +36,7 @@ namespace Modulo_GalvaTor.Views
 
 				column++;
 				
-				if(column >= 3)
+				if(column >= Configuration.HomeStack.HOME_NUM_COLUMNAS)
 				{
 					column = 0;
 					row++;
