@@ -115,7 +115,7 @@ namespace Android.Content.PM
     }
 
     /// <summary>
-    /// Knows the one installed app, from the AndroidManifest.xml next to the program (002 copies its
+    /// Knows the one installed app, from the AndroidManifest.xml next to the program (AppColegio.Droid copies its
     /// Properties/AndroidManifest.xml to the output folder).
     /// </summary>
     public class PackageManager

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Jobs
 {
-    // The shared app (001) on the Android head (002): start, push, topics, side menu, Ajustes, dial and map.
+    // The shared app (AppColegio) on the Android head (AppColegio.Droid): start, push, topics, side menu, Ajustes, dial and map.
     public class AppTests : JobTest
     {
         [Fact]

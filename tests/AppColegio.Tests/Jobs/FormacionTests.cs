@@ -10,7 +10,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Jobs
 {
-    // Formación (004): sign in, auto sign-in, listings, course detail and enrolment, Perfil,
+    // Formación (Modulo_Formacion): sign in, auto sign-in, listings, course detail and enrolment, Perfil,
     // notifications, settings, sign out, topics, and a push that opens a course.
     // The web services keep enrolments for the whole run: only course 203 gets enrolled here.
     public class FormacionTests : JobTest

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Jobs
 {
-    // GalvaTor (005): sign in, auto sign-in, portal pages, Mis datos, El Colegio, Contacto's mail,
+    // GalvaTor (Modulo_GalvaTor): sign in, auto sign-in, portal pages, Mis datos, El Colegio, Contacto's mail,
     // settings and sign out.
     public class GalvaTorTests : JobTest
     {

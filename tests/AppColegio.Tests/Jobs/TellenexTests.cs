@@ -10,7 +10,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Jobs
 {
-    // Tellenex (003): the home card, listings, folders, node viewer, calendar and push settings.
+    // Tellenex (Modulo_Tellenex): the home card, listings, folders, node viewer, calendar and push settings.
     public class TellenexTests : JobTest
     {
         static readonly string[] privados = { "Bolsa de Trabajo", "Circulares", "Normativa", "Agenda", "Software", "Descargas" };

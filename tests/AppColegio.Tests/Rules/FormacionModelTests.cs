@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Rules
 {
-    // 004 Models: CursoModel.ParseFromJson, InfoCursoModel.FromJson with PrecioInfo.ParseJson,
+    // Modulo_Formacion Models: CursoModel.ParseFromJson, InfoCursoModel.FromJson with PrecioInfo.ParseJson,
     // NotificacionModel.FromJson.
     public class FormacionModelTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Rules
 {
-    // 005 Configuration.GalvaTorConfiguration.GetRedireccionUri: the portal pages' address.
+    // Modulo_GalvaTor Configuration.GalvaTorConfiguration.GetRedireccionUri: the portal pages' address.
     public class GalvaTorConfigurationTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Rules
 {
-    // 001 Configuration.Language: exact, case-sensitive lookups that fall back to castellano.
+    // AppColegio Configuration.Language: exact, case-sensitive lookups that fall back to castellano.
     public class LanguageTests
     {
         [Theory]

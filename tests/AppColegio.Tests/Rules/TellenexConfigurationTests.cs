@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Rules
 {
-    // 003 Configuration.Categorias and Views.Templates: the tables the home card and listings read.
+    // Modulo_Tellenex Configuration.Categorias and Views.Templates: the tables the home card and listings read.
     public class TellenexConfigurationTests
     {
         [Theory]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AppColegio.Tests.Rules
 {
-    // 003 Models: NodoModel.ParseJsonArray / ParseNodoJson and CarpetaModel.ParseJson. The two
+    // Modulo_Tellenex Models: NodoModel.ParseJsonArray / ParseNodoJson and CarpetaModel.ParseJson. The two
     // array parsers are private, so they are reached by reflection.
     public class TellenexModelTests
     {
